@@ -617,6 +617,23 @@ namespace Fillwords.Controllers
             {
                 _alreadyFoundWords.Add(selectedWord);
 
+                // Each new extra word counts the bonus goal down; reaching it gives its hints and
+                // makes the next goal.
+                PlayerSettings.Instance.BonusHintsRemainWordsAmount--;
+                if (PlayerSettings.Instance.BonusHintsRemainWordsAmount <= 0)
+                {
+                    var prevAim = PlayerSettings.Instance.BonusHintsAimWordsAmount;
+                    PlayerSettings.Instance.HintsAmount += prevAim / Fillword.Utils.Consts.BonusWordsForHintRate;
+                    PurchasesController.UpdateAllHintsAmountText();
+                    hintButtonView.UpdateState();
+                    GenerateBonusHints();
+                    Singleton<DialogsManager>.Instance.ShowBonusHintsInfoDialog(prevAim, prevAim / Fillword.Utils.Consts.BonusWordsForHintRate, PlayerSettings.Instance.BonusHintsAimWordsAmount, PlayerSettings.Instance.BonusHintsAimWordsAmount / Fillword.Utils.Consts.BonusWordsForHintRate);
+                }
+                else
+                {
+                    bonusHintsButtonView.UpdateView();
+                }
+
                 System.Action extraWordAction = () =>
                 {
                     if (_isScoringLevel)

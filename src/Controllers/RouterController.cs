@@ -94,7 +94,7 @@ namespace Fillwords.Controllers
 			GooglePlusOneButton.Instance.HideGooglePlusOneButton();
 		}
 
-		public void ShowGameView(Action onActiveViewHide, Action onViewSwitched)
+		public void ShowGameView(Action onActiveViewHide, Action onViewSwitched = null)
 		{
 			this.SwitchToView(this.gameView, onActiveViewHide, onViewSwitched);
 			Singleton<Analytics>.Instance.TrackEvent("game_screen");

@@ -35,7 +35,7 @@ namespace Fillwords.Controllers.Dialogs
             DontDestroyOnLoad(gameObject);
         }
 
-        public InfoDialogController ShowInfoDialog(string title, string message, Action onCloseDelegate)
+        public InfoDialogController ShowInfoDialog(string title, string message, Action onCloseDelegate = null)
         {
             // Each prefab must carry the controller type it is cast to. Otherwise the cast yields
             // null and the setup call throws.

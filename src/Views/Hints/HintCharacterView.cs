@@ -13,6 +13,16 @@ namespace Fillwords.Views.Hints
         public RectTransform contentView;
 
         /// <summary>
+        /// The letter this cell shows when its word is guessed.
+        /// </summary>
+        public string Character { get; set; }
+
+        public RectTransform RectTransform
+        {
+            get { return GetComponent<RectTransform>(); }
+        }
+
+        /// <summary>
         /// character must not be null; it is shown in upper case. The pop is played only when
         /// animated.
         /// </summary>
@@ -27,6 +37,21 @@ namespace Fillwords.Views.Hints
                     contentView.DOScale(1f, 0.3f);
                 });
             }
+        }
+
+        /// <summary>
+        /// Shows Character after delay; its text flashes color, then fades back to its own colour.
+        /// </summary>
+        public void PlayShowCharacterAnimation(Color color, float delay, bool animated)
+        {
+            DOTween.Sequence().InsertCallback(delay, () =>
+            {
+                SetCharacter(Character, animated);
+
+                var textColor = characterText.color;
+                characterText.color = color;
+                characterText.DOColor(textColor, 1f);
+            });
         }
 
         /// <summary>

@@ -42,6 +42,14 @@ namespace Fillwords.Views.Hints
         #region Public
 
         /// <summary>
+        /// The cells of the current word, in letter order.
+        /// </summary>
+        public List<HintCharacterView> Characters
+        {
+            get { return _hintCharacters; }
+        }
+
+        /// <summary>
         /// Releases every cell of the previous word before sizing the new row, so cells from one
         /// word never leak into the next.
         /// </summary>

@@ -1,0 +1,10 @@
+using Fillwords.Controllers.SelectedWord;
+using Fillwords.Models.Board;
+
+namespace Fillwords.Controllers
+{
+    public interface ICharactersBoardListener
+    {
+        SelectWordResult OnWordSelected(SelectedWordController selectedWordController);
+    }
+}

@@ -1,0 +1,13 @@
+namespace Fillword.Models.Pool
+{
+  public enum GameObjectPoolType
+  {
+    BoardCharacter,
+    SelectedWordCharacter,
+    Energy,
+    Hint,
+    LargeSparksEffect,
+    SmallSparksEffect,
+    SocialUserInfo
+  }
+}

@@ -1,0 +1,11 @@
+namespace Fillwords.Models.Board
+{
+    public enum SelectWordResult
+    {
+        None,
+        Found,
+        NotFound,
+        AlreadyFound,
+        ExtraWord
+    }
+}
