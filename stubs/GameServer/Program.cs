@@ -10,6 +10,7 @@ using System.Linq;
 using System.Net;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Threading.Tasks;
 using System.Web;
@@ -31,6 +32,7 @@ namespace GameServer
             public readonly Dictionary<string, int> Scores = new Dictionary<string, int>();
         }
 
+        private static readonly JsonSerializerOptions Json = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
         private static readonly object Lock = new object();
         private static readonly Dictionary<string, Profile> Profiles = new Dictionary<string, Profile>();
         // "<net>:<social id>" -> profile
@@ -177,13 +179,14 @@ namespace GameServer
 
             if (first == "score_list" && social && get)
             {
-                // No locale is sent: each friend's score is the one of the locale it last reported.
+                // No locale is sent: a friend's score is the one of the locale it last reported (0 if none).
                 var list = new List<object>();
                 foreach (var socialId in (fields.GetValues("ids") ?? new string[0]).Distinct())
                 {
-                    if (Links.TryGetValue(second + ":" + socialId, out var profile) && profile.LastLocale != null)
+                    if (Links.TryGetValue(second + ":" + socialId, out var profile))
                     {
-                        list.Add(new Dictionary<string, object> { { "id", socialId }, { "score", profile.Scores[profile.LastLocale] } });
+                        var score = profile.LastLocale == null ? 0 : profile.Scores[profile.LastLocale];
+                        list.Add(new Dictionary<string, object> { { "id", socialId }, { "score", score } });
                     }
                 }
 
@@ -235,7 +238,7 @@ namespace GameServer
 
         private static string Response(object value)
         {
-            return JsonSerializer.Serialize(new Dictionary<string, object> { { "response", value } });
+            return JsonSerializer.Serialize(new Dictionary<string, object> { { "response", value } }, Json);
         }
 
         private static string Error(int code, string message)
@@ -243,7 +246,7 @@ namespace GameServer
             return JsonSerializer.Serialize(new Dictionary<string, object>
             {
                 { "error", new Dictionary<string, object> { { "code", code }, { "message", message } } }
-            });
+            }, Json);
         }
     }
 }

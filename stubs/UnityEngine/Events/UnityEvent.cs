@@ -15,6 +15,7 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         [SerializeField] private List<Delegate> _persistentCalls = new List<Delegate>();
+        [SerializeField] private List<string> _persistentArguments = new List<string>();
         private List<Delegate> _runtimeCalls;
 
         /// <summary>Persistent listeners, then runtime ones (the host reads which handler a control calls).</summary>
@@ -33,9 +34,23 @@ namespace UnityEngine.Events
             get { return _runtimeCalls ?? (_runtimeCalls = new List<Delegate>()); }
         }
 
-        protected void AddPersistent(Delegate call)
+        protected void AddPersistent(Delegate call, string argument = null)
         {
             Persistent.Add(call);
+            _persistentArguments.Add(argument);
+        }
+
+        /// <summary>Host hook: the static argument a persistent call is wired with, or null.</summary>
+        public string ArgumentOf(Delegate call)
+        {
+            var index = Persistent.IndexOf(call);
+            return index < 0 ? null : _persistentArguments[index];
+        }
+
+        protected void InvokeWithArgument(Delegate call)
+        {
+            var parameter = call.Method.GetParameters()[0].ParameterType;
+            call.DynamicInvoke(Convert.ChangeType(ArgumentOf(call), parameter, System.Globalization.CultureInfo.InvariantCulture));
         }
 
         protected void AddRuntime(Delegate call)
@@ -74,11 +89,24 @@ namespace UnityEngine.Events
             AddPersistent(call);
         }
 
+        /// <summary>Host hook: a listener wired "in the inspector" with a static argument, as a button calling BuyItem(2).</summary>
+        public void AddPersistentListener<T>(UnityAction<T> call, T argument)
+        {
+            AddPersistent(call, Convert.ToString(argument, System.Globalization.CultureInfo.InvariantCulture));
+        }
+
         public void Invoke()
         {
             foreach (var call in Calls)
             {
-                ((UnityAction)call)();
+                if (call is UnityAction action)
+                {
+                    action();
+                }
+                else
+                {
+                    InvokeWithArgument(call);
+                }
             }
         }
     }

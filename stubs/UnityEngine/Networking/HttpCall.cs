@@ -3,7 +3,6 @@
 // request for a mapped host:port to the other address; the host only reaches loopback addresses, so
 // any other host fails at once as unresolvable.
 using System;
-using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;

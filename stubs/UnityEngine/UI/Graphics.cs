@@ -1,7 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.UI): Graphic, MaskableGraphic, Text and Image. They hold
 // their values (colour, text, sprite, fill, material); nothing is drawn.
-using UnityEngine;
-
 namespace UnityEngine.UI
 {
     public abstract class Graphic : MonoBehaviour

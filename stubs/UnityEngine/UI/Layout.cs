@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.UI): RectOffset, LayoutGroup, GridLayoutGroup (holds its
 // values) and VerticalLayoutGroup (places its active children top-down every frame).
 using System;
-using UnityEngine;
 
 namespace UnityEngine.UI
 {

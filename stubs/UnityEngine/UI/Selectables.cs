@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.UI): Selectable, Button and Toggle. They hold their
 // state and raise their events; the host presses them by invoking onClick / setting isOn.
 using System;
-using UnityEngine;
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
