@@ -58,17 +58,19 @@ namespace UnityEngine
             Now += FrameTime;
             Time.frameCount++;
 
+            // As in Unity, every newly enabled script starts before any Update of the frame.
             foreach (var c in Components.ToArray())
             {
-                if (!c._live) continue;
-                if (!c._started)
+                if (c._live && !c._started)
                 {
                     c._started = true;
                     c.Call(c.Hooks.Start);
-                    if (!c._live) continue;
                 }
+            }
 
-                c.Call(c.Hooks.Update);
+            foreach (var c in Components.ToArray())
+            {
+                if (c._live && c._started) c.Call(c.Hooks.Update);
             }
 
             foreach (var coroutine in Coroutines.ToArray())
