@@ -230,15 +230,26 @@ namespace Host
             var text = new StringBuilder();
             text.AppendLine("view: " + string.Join(", ", view));
             text.AppendLine("dialogs: " + string.Join(", ", Active<BaseDialogController>().Where(d => d.IsDialogOpen).Select(d => d.name)));
-            foreach (var label in Active<Text>())
+            var labels = Active<Text>().Where(l => !string.IsNullOrEmpty(l.text) && Visible(l.transform)).ToList();
+            // Labels on the same path (a word row's cells, the board's letters) print in hierarchy order.
+            var inOrder = labels.GroupBy(l => Path(l.transform)).ToDictionary(g => g.Key, g => new Queue<Text>(g.OrderBy(l => SiblingKey(l.transform), StringComparer.Ordinal)));
+            foreach (var label in labels.Select(l => inOrder[Path(l.transform)].Dequeue()))
             {
-                if (!string.IsNullOrEmpty(label.text) && Visible(label.transform))
-                {
-                    text.AppendLine("  " + Path(label.transform) + ": " + label.text.Replace("\n", " / "));
-                }
+                text.AppendLine("  " + Path(label.transform) + ": " + label.text.Replace("\n", " / "));
             }
 
             return text.ToString();
+        }
+
+        private static string SiblingKey(Transform transform)
+        {
+            var key = string.Empty;
+            for (var t = transform; t != null; t = t.parent)
+            {
+                key = t.GetSiblingIndex().ToString("D4") + "/" + key;
+            }
+
+            return key;
         }
 
         private static IEnumerable<T> Active<T>() where T : Component

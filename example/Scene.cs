@@ -300,7 +300,6 @@ namespace Host
             var social = Node("SocialController", view).AddComponent<SocialController>();
             social.socialButtonView = SocialButton(view, social);
             StoreIcon(view);
-            HintsAmount(view);
             return view;
         }
 
@@ -339,7 +338,6 @@ namespace Host
 
             ButtonTo(header, "MainMenuButton", game.OnMainMenuClick, "Button.Close");
             ButtonTo(header, "StoreButton", _purchases.OpenStore);
-            HintsAmount(header);
 
             game.wordsListController = WordsList(board);
             game.charactersBoardController = CharactersBoard(board);
@@ -390,6 +388,7 @@ namespace Host
             row.AddComponent<WordController>();
 
             var list = Node("WordsList", board, 800, 600).AddComponent<WordsListController>();
+            list.gameObject.AddComponent<VerticalLayoutGroup>().spacing = 20;
             list.wordPrefab = row;
             list.wordsContainer = list.transform;
             return list;
@@ -403,6 +402,7 @@ namespace Host
             circle.selectedWordController = selected.AddComponent<SelectedWordController>();
             circle.pathDrawer = Node("Path", board).AddComponent<PathDrawer>();
             circle.tutorialCursor = (RectTransform)Picture(circle.gameObject, "TutorialCursor").transform;
+            circle.tutorialCursor.gameObject.SetActive(false);
             return circle;
         }
 
@@ -480,11 +480,6 @@ namespace Host
         {
             var button = ButtonTo(parent, "StoreButton", _purchases.OpenStore);
             button.gameObject.AddComponent<StoreIconView>().badgeImage = Picture(button.gameObject, "SaleBadge");
-        }
-
-        private static void HintsAmount(GameObject parent)
-        {
-            Label(parent, "HintsAmount").gameObject.AddComponent<HintsAmountText>().localizedStringKey = "Hints.Amount";
         }
 
         private static GameObject PackItemPrefab()

@@ -192,7 +192,7 @@ namespace Fillwords.Controllers
                 Singleton<ServerRequestManager>.Instance.SendRequest(new SetScoreRequest(null, null));
             }
 
-            UnityEngine.Social.ReportScore(Singleton<Models.PacksInfo>.Instance.LevelInfoToScore(new Models.IntVector2(_packId, _levelId)), "YOUR_LEADERBOARD_ID", result => { });
+            UnityEngine.Social.ReportScore(PlayerSettings.Instance.CurrentScore(null), "YOUR_LEADERBOARD_ID", result => { });
 
             if (_packId > 0)
             {
@@ -203,8 +203,8 @@ namespace Fillwords.Controllers
 
             if (boardPackComplete)
             {
-                // Runs while _levelComplete is true, so OnMainMenuClick returns at once and does
-                // nothing.
+                // OnMainMenuClick ignores clicks while _levelComplete is set, so it is cleared first.
+                _levelComplete = false;
                 OnMainMenuClick();
 
                 UnityEngine.Social.ReportProgress(GPGSIds.Achievements[Singleton<Models.PacksInfo>.Instance.PacksCount - 1], 100d, result => { });
@@ -337,7 +337,7 @@ namespace Fillwords.Controllers
                 {
                     PlayerSettings.Instance.HintsAmount--;
 
-                    hintButtonView.UpdateState();
+                    PurchasesController.UpdateAllHintsAmountText();
                     SaveGameState();
 
                     Singleton<Analytics>.Instance.TrackEvent("click_hint", "level_id", levelId);
@@ -617,15 +617,12 @@ namespace Fillwords.Controllers
             {
                 _alreadyFoundWords.Add(selectedWord);
 
-                // Each new extra word counts the bonus goal down; reaching it gives its hints and
-                // makes the next goal.
-                PlayerSettings.Instance.BonusHintsRemainWordsAmount--;
-                if (PlayerSettings.Instance.BonusHintsRemainWordsAmount <= 0)
+                // Each new extra word counts the bonus goal down; at zero it gives its hints and a new goal.
+                if (--PlayerSettings.Instance.BonusHintsRemainWordsAmount <= 0)
                 {
                     var prevAim = PlayerSettings.Instance.BonusHintsAimWordsAmount;
                     PlayerSettings.Instance.HintsAmount += prevAim / Fillword.Utils.Consts.BonusWordsForHintRate;
                     PurchasesController.UpdateAllHintsAmountText();
-                    hintButtonView.UpdateState();
                     GenerateBonusHints();
                     Singleton<DialogsManager>.Instance.ShowBonusHintsInfoDialog(prevAim, prevAim / Fillword.Utils.Consts.BonusWordsForHintRate, PlayerSettings.Instance.BonusHintsAimWordsAmount, PlayerSettings.Instance.BonusHintsAimWordsAmount / Fillword.Utils.Consts.BonusWordsForHintRate);
                 }

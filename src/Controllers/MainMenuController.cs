@@ -50,7 +50,6 @@ namespace Fillwords.Controllers
             var passedLevelsCount = PlayerSettings.Instance.UnlockedLevelId(unlockedPackId);
 
             packProgressView.SetupView(unlockedPackId, 1f * passedLevelsCount / levelsCount);
-            packProgressView.progessValueText.text = string.Format("{0}/{1}", passedLevelsCount, levelsCount);
         }
 
         #endregion

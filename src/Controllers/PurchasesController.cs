@@ -148,7 +148,6 @@ namespace Fillwords.Controllers
 
             PlayerSettings.Instance.HintsAmount += hintsAmount;
             PlayerSettings.Instance.NoAds = true;
-            Singleton<AdsController>.Instance.HideBannerAd();
 
             UpdateAllHintsAmountText();
             Singleton<DialogsManager>.Instance.ShowReceiveHintsDialog(hintsAmount);
@@ -179,7 +178,6 @@ namespace Fillwords.Controllers
         {
             _purchasePlace = purchasePlace;
 
-            Singleton<Analytics>.Instance.TrackEvent("store_start_buy_product", "product_id", productId);
             _storeController.InitiatePurchase(productId);
         }
 

@@ -33,6 +33,10 @@ namespace Fillwords.Controllers
 			if (this._saleStartDate.AddHours(this.saleDurationHours + this.saleDelayHours) < DateTime.Now)
 			{
 				this.SheduleSale(DateTime.Now);
+			}
+
+			if (this.GetSaleTimeLeftSeconds() > 0)
+			{
 				this.ShowSaleDialog();
 			}
 

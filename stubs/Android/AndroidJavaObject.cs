@@ -1,7 +1,8 @@
 // Stand-in for Unity's Android Java bridge (UnityEngine.AndroidJavaObject/AndroidJavaClass): there
 // is no Java VM; each constructor, call and static field read is logged and kept in Calls. A call
 // or field read typed AndroidJavaObject answers a new object named after where it came from
-// (e.g. "com.unity3d.player.UnityPlayer.currentActivity"); other types answer their default.
+// (e.g. "com.unity3d.player.UnityPlayer.currentActivity"), a static string field its own name;
+// other types answer their default.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -37,7 +38,12 @@ namespace UnityEngine
         public void Call(string methodName, params object[] args) { Record(methodName, args); }
         public T Call<T>(string methodName, params object[] args) { return Answer<T>(methodName, args); }
         public T CallStatic<T>(string methodName, params object[] args) { return Answer<T>(methodName, args); }
-        public T GetStatic<T>(string fieldName) { return Answer<T>(fieldName, new object[0]); }
+        public T GetStatic<T>(string fieldName)
+        {
+            var answer = Answer<T>(fieldName, new object[0]);
+            // A string constant answers its own name, e.g. "android.content.Intent.EXTRA_TEXT".
+            return typeof(T) == typeof(string) ? (T) (object) (ClassName + "." + fieldName) : answer;
+        }
 
         public override string ToString() { return ClassName; }
 

@@ -9,7 +9,7 @@ namespace Fillwords.Utils.Share
         {
             // Every share writes to this one file name in persistent data.
             var path = Path.Combine(Application.persistentDataPath, "share_screenshot.png");
-            var fs = new FileStream(path, FileMode.OpenOrCreate);
+            var fs = new FileStream(path, FileMode.Create);
             var writer = new BinaryWriter(fs);
             writer.Write(image);
             // The writer is closed before the intent is sent, so the receiving app reads a

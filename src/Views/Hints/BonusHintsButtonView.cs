@@ -40,7 +40,6 @@ namespace Fillwords.Views.Hints
 
         private void UpdateBonusAmountTexts()
         {
-            // Extra words still to find, and the hints they give.
             bonusInfoText.text = Fillwords.Models.PlayerSettings.Instance.BonusHintsRemainWordsAmount.ToString();
             bonusHintsAmountText.text = (Fillwords.Models.PlayerSettings.Instance.BonusHintsAimWordsAmount / Fillword.Utils.Consts.BonusWordsForHintRate).ToString();
         }
