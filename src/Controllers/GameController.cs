@@ -337,7 +337,7 @@ namespace Fillwords.Controllers
                 {
                     PlayerSettings.Instance.HintsAmount--;
 
-                    PurchasesController.UpdateAllHintsAmountText();
+                    hintButtonView.UpdateState();
                     SaveGameState();
 
                     Singleton<Analytics>.Instance.TrackEvent("click_hint", "level_id", levelId);
