@@ -7,25 +7,17 @@ namespace AppodealAds.Unity.Common
 {
     public interface IBannerAdListener
     {
-        void onBannerLoaded();
-        void onBannerFailedToLoad();
         void onBannerShown();
-        void onBannerClicked();
     }
 
     public interface IInterstitialAdListener
     {
-        void onInterstitialLoaded();
-        void onInterstitialFailedToLoad();
         void onInterstitialShown();
         void onInterstitialClosed();
-        void onInterstitialClicked();
     }
 
     public interface IRewardedVideoAdListener
     {
-        void onRewardedVideoLoaded();
-        void onRewardedVideoFailedToLoad();
         void onRewardedVideoShown();
         void onRewardedVideoFinished(int amount, string name);
         void onRewardedVideoClosed();

@@ -12,8 +12,7 @@ namespace DG.Tweening
 
     public enum LoopType
     {
-        Restart,
-        Yoyo
+        Restart
     }
 
     public enum Ease
@@ -56,7 +55,6 @@ namespace DG.Tweening
         internal float duration;
         internal float delay;
         internal int loops = 1;
-        internal LoopType loopType;
         internal Ease ease;
         internal TweenCallback onUpdate;
         internal TweenCallback onComplete;
@@ -165,18 +163,12 @@ namespace DG.Tweening
             float t;
             if (done)
             {
-                loop = Math.Max(loops, 1) - 1;
                 t = 1f;
             }
             else
             {
                 loop = (int)(elapsed / duration);
                 t = elapsed / duration - loop;
-            }
-
-            if (loopType == LoopType.Yoyo && loop % 2 == 1)
-            {
-                t = 1f - t;
             }
 
             Apply(EaseFunctions.Evaluate(ease, t));

@@ -76,7 +76,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            Products[id] = new Product(new ProductDefinition(id, type));
+            Products[id] = new Product(new ProductDefinition(id));
             return this;
         }
     }

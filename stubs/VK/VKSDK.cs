@@ -34,13 +34,10 @@ namespace VK.Unity
     {
         /// <summary>0 when the call succeeded.</summary>
         public int errorCode;
-        public string errorMessage;
     }
 
     public class AuthResponse
     {
-        public VKAccessToken accessToken;
-        public VKError error = new VKError();
     }
 
     public class APICallResponse
@@ -94,7 +91,7 @@ namespace VK.Unity
             Debug.Log("[VK] login " + LocalUser.Id + " (" + string.Join(", ", scope) + ")");
             AccessToken = new VKAccessToken("token:" + LocalUser.Id);
             UserId = LocalUser.Id;
-            if (callback != null) callback(new AuthResponse {accessToken = AccessToken});
+            if (callback != null) callback(new AuthResponse());
         }
 
         public static void Logout()
@@ -110,7 +107,7 @@ namespace VK.Unity
             var response = new APICallResponse();
             var answer = IsLoggedIn
                 ? Answer(method, parameters)
-                : new VKError {errorCode = 5, errorMessage = "User authorization failed"};
+                : new VKError {errorCode = 5};
             if (answer is VKError)
             {
                 response.error = (VKError) answer;
@@ -138,7 +135,7 @@ namespace VK.Unity
                     var id = parameters["user_ids"];
                     var user = id == LocalUser.Id ? LocalUser : LocalFriends.FirstOrDefault(f => f.Id == id);
                     return user.Id == null
-                        ? new VKError {errorCode = 113, errorMessage = "Invalid user id"}
+                        ? new VKError {errorCode = 113}
                         : (object) new List<object> {User(user)};
                 case "apps.sendRequest":
                     return ++_nextId;
@@ -147,7 +144,7 @@ namespace VK.Unity
                 case "groups.join":
                     return 1;
             }
-            return new VKError {errorCode = 3, errorMessage = "Unknown method passed"};
+            return new VKError {errorCode = 3};
         }
 
         private static object User((string Id, string Name, string PictureUrl) user)

@@ -83,11 +83,6 @@ namespace UnityEngine
             _bytes = bytes;
         }
 
-        public byte[] bytes
-        {
-            get { return _bytes; }
-        }
-
         /// <summary>The bytes as UTF-8, without a byte order mark.</summary>
         public string text
         {

@@ -31,16 +31,6 @@ namespace UnityEngine
             return _gameObject.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return _gameObject.GetComponent(type);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return _gameObject.GetComponents<T>();
-        }
-
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             return _gameObject.GetComponentInChildren<T>(includeInactive);
@@ -160,11 +150,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled
-        {
-            get { return _enabled && gameObject.activeInHierarchy; }
-        }
-
         internal override bool IsEnabled
         {
             get { return _enabled; }
@@ -185,24 +170,6 @@ namespace UnityEngine
             Engine.Coroutines.Add(coroutine);
             coroutine.Advance();
             return coroutine;
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null) routine.Done = true;
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var coroutine in Engine.Coroutines)
-            {
-                if (ReferenceEquals(coroutine.Owner, this) && coroutine.Routine == routine) coroutine.Done = true;
-            }
-        }
-
-        public void StopAllCoroutines()
-        {
-            Engine.StopCoroutines(this);
         }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): coroutines and what they can wait for. A yielded null
-// waits a frame, WaitForSeconds frame time, an AsyncOperation until isDone, a CustomYieldInstruction
-// while keepWaiting, a nested IEnumerator or a Coroutine until it ends.
+// waits a frame, an AsyncOperation until isDone, a CustomYieldInstruction while keepWaiting, a nested
+// IEnumerator or a Coroutine until it ends.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,28 +11,9 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal readonly float Seconds;
-
-        public WaitForSeconds(float seconds)
-        {
-            Seconds = seconds;
-        }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
     public class AsyncOperation : YieldInstruction
     {
-        public virtual bool isDone { get; protected set; }
-
-        public virtual float progress
-        {
-            get { return isDone ? 1f : 0f; }
-        }
+        public virtual bool isDone { get; }
     }
 
     public abstract class CustomYieldInstruction : IEnumerator
@@ -57,17 +38,14 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour Owner;
-        internal readonly IEnumerator Routine;
         internal bool Done;
         private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         private object _wait;
         private int _waitFrame;
-        private double _resumeAt;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             Owner = owner;
-            Routine = routine;
             _stack.Push(routine);
         }
 
@@ -77,8 +55,6 @@ namespace UnityEngine
             {
                 switch (_wait)
                 {
-                    case WaitForSeconds _: return Engine.Now >= _resumeAt - 1e-6;
-                    case WaitForEndOfFrame _: return true;
                     case AsyncOperation operation: return operation.isDone;
                     case Coroutine other: return other.Done;
                     default: return Time.frameCount > _waitFrame;
@@ -119,7 +95,6 @@ namespace UnityEngine
 
                 _wait = top.Current;
                 _waitFrame = Time.frameCount;
-                if (_wait is WaitForSeconds wait) _resumeAt = Engine.Now + wait.Seconds;
                 return;
             }
         }

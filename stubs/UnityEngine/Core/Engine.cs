@@ -22,7 +22,7 @@ namespace UnityEngine
 
         public static bool QuitRequested { get; internal set; }
 
-        public static string ResourcesPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+        public static string ResourcesPath { get; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         /// <summary>Drops every scene object at once (no callbacks; references to them compare equal to
         /// null afterwards), clears coroutines, the destroy queue, time and input, sets the
@@ -189,11 +189,7 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; } = Engine.FrameTime;
-        public static float unscaledDeltaTime { get { return deltaTime; } }
-        public static float time { get { return (float)Engine.Now; } }
-        public static float unscaledTime { get { return (float)Engine.Now; } }
         public static float timeSinceLevelLoad { get { return (float)Engine.Now; } }
-        public static float realtimeSinceStartup { get { return (float)Engine.Now; } }
         public static int frameCount { get; internal set; }
     }
 }

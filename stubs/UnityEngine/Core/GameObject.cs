@@ -13,20 +13,11 @@ namespace UnityEngine
         internal bool _isAsset;
         private readonly Transform _transform;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             _name = name;
             _transform = new RectTransform();
             AttachComponent(_transform);
-        }
-
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (var type in components) AddComponent(type);
         }
 
         /// <summary>Host hook: a prefab asset root. Objects parented under it become part of the asset.</summary>
@@ -38,11 +29,6 @@ namespace UnityEngine
         public Transform transform
         {
             get { return _transform; }
-        }
-
-        public GameObject gameObject
-        {
-            get { return this; }
         }
 
         public bool activeSelf
@@ -114,17 +100,6 @@ namespace UnityEngine
             }
 
             return null;
-        }
-
-        public T[] GetComponents<T>()
-        {
-            var list = new List<T>();
-            foreach (var c in _components)
-            {
-                if (c is T t) list.Add(t);
-            }
-
-            return list.ToArray();
         }
 
         public T GetComponentInChildren<T>(bool includeInactive = false)

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Object): names, instance ids, Unity's "destroyed is null"
+// Stand-in for the Unity engine (UnityEngine.Object): names, Unity's "destroyed is null"
 // comparison, Destroy (at the end of the frame), Find*, and Instantiate, which copies a hierarchy the
 // way Unity's serializer does: serialized fields are deep-copied, references into the copied
 // hierarchy are pointed at the copies, everything else starts as in a new component.
@@ -32,11 +32,6 @@ namespace UnityEngine
             }
         }
 
-        public int GetInstanceID()
-        {
-            return _id;
-        }
-
         public override string ToString()
         {
             return name + " (" + GetType().FullName + ")";
@@ -64,19 +59,9 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        public static implicit operator bool(Object o)
-        {
-            return !(o is null) && !o._destroyed;
-        }
-
         public static void Destroy(Object obj, float t = 0f)
         {
             if (!(obj is null)) Engine.QueueDestroy(obj, t);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            if (!(obj is null)) Engine.DestroyNow(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -91,11 +76,6 @@ namespace UnityEngine
         public static T FindObjectOfType<T>(bool includeInactive) where T : Object
         {
             return (T)FindObjectOfType(typeof(T), includeInactive);
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            return FindObjectOfType(type, false);
         }
 
         public static Object FindObjectOfType(Type type, bool includeInactive)
@@ -116,39 +96,14 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return new List<Component>(Engine.Found(type, false)).ToArray();
-        }
-
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Clone(original, null, false, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Clone(original, parent, false, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-        {
-            return (T)Clone(original, parent, instantiateInWorldSpace, null, null);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return (T)Clone(original, null, false, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Clone(original, parent, false, position, rotation);
+            return (T)Clone(original, position, rotation);
         }
 
         #region Cloning
 
-        private static Object Clone(Object original, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation)
+        private static Object Clone(Object original, Vector3 position, Quaternion rotation)
         {
             var source = original as GameObject ?? (original as Component)?.gameObject;
             if (source == null)
@@ -170,12 +125,8 @@ namespace UnityEngine
                 }
             }
 
-            if (parent != null) root.transform.Attach(parent, worldStays);
-            if (position.HasValue)
-            {
-                root.transform.position = position.Value;
-                root.transform.rotation = rotation.Value;
-            }
+            root.transform.position = position;
+            root.transform.rotation = rotation;
 
             Engine.Refresh(root);
             return map[original];

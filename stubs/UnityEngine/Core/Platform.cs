@@ -9,12 +9,7 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
         Escape = 27,
-        Space = 32,
     }
 
     public enum TouchPhase
@@ -30,15 +25,12 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 
     public static class Input
     {
         private static readonly bool[] _buttons = new bool[3];
-        private static readonly bool[] _buttonsDown = new bool[3];
-        private static readonly bool[] _buttonsUp = new bool[3];
         private static readonly HashSet<KeyCode> _keysDown = new HashSet<KeyCode>();
         private static readonly List<Touch> _touches = new List<Touch>();
 
@@ -49,16 +41,6 @@ namespace UnityEngine
         public static bool GetMouseButton(int button)
         {
             return _buttons[button];
-        }
-
-        public static bool GetMouseButtonDown(int button)
-        {
-            return _buttonsDown[button];
-        }
-
-        public static bool GetMouseButtonUp(int button)
-        {
-            return _buttonsUp[button];
         }
 
         public static bool GetKeyDown(KeyCode key)
@@ -76,10 +58,9 @@ namespace UnityEngine
             return _touches[index];
         }
 
-        /// <summary>Host hook: the button stays as set; GetMouseButtonDown/Up hold for the next frame.</summary>
+        /// <summary>Host hook: the button stays as set.</summary>
         public static void SetMouseButton(int button, bool down)
         {
-            if (_buttons[button] != down) (down ? _buttonsDown : _buttonsUp)[button] = true;
             _buttons[button] = down;
         }
 
@@ -95,7 +76,7 @@ namespace UnityEngine
         }
 
         /// <summary>Host hook: the current touches. After each frame Began/Moved touches turn Stationary
-        /// (delta zero) and Ended/Canceled ones are gone, as a resting finger would be.</summary>
+        /// and Ended/Canceled ones are gone, as a resting finger would be.</summary>
         public static void SetTouches(params Touch[] touches)
         {
             _touches.Clear();
@@ -104,8 +85,6 @@ namespace UnityEngine
 
         internal static void EndFrame()
         {
-            Array.Clear(_buttonsDown, 0, 3);
-            Array.Clear(_buttonsUp, 0, 3);
             _keysDown.Clear();
             _touches.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
             for (var i = 0; i < _touches.Count; i++)
@@ -126,15 +105,8 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor,
-        OSXPlayer,
-        WindowsPlayer,
-        WindowsEditor,
         IPhonePlayer,
         Android,
-        LinuxPlayer,
-        LinuxEditor,
-        WebGLPlayer,
     }
 
     public enum SystemLanguage
@@ -155,7 +127,6 @@ namespace UnityEngine
         public static string persistentDataPath { get; internal set; } = Path.Combine(AppContext.BaseDirectory, "data");
         public static SystemLanguage systemLanguage { get; internal set; } = SystemLanguage.English;
         public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.Android;
-        public static bool isEditor { get { return false; } }
         public static string version { get { return "1.0"; } }
         public static string identifier { get { return "com.belreza.fillwords"; } }
         public static int targetFrameRate { get; set; } = -1;
@@ -193,11 +164,6 @@ namespace UnityEngine
         public static void Log(object message)
         {
             Write(message == null ? "Null" : message.ToString());
-        }
-
-        public static void LogWarning(object message)
-        {
-            Log(message);
         }
 
         public static void LogError(object message)

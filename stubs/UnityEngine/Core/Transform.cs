@@ -21,7 +21,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return _parent; }
-            set { SetParent(value); }
         }
 
         public void SetParent(Transform parent)
@@ -94,28 +93,10 @@ namespace UnityEngine
             SetSiblingIndex(int.MaxValue);
         }
 
-        public Vector3 localPosition
-        {
-            get { return _localPosition; }
-            set { _localPosition = value; }
-        }
-
-        public Quaternion localRotation
-        {
-            get { return _localRotation; }
-            set { _localRotation = value; }
-        }
-
         public Vector3 localScale
         {
             get { return _localScale; }
             set { _localScale = value; }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return _localRotation.eulerAngles; }
-            set { _localRotation = Quaternion.Euler(value); }
         }
 
         /// <summary>World position: the parent's position plus the local position scaled by the parent's
@@ -137,12 +118,6 @@ namespace UnityEngine
             set { _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 lossyScale
         {
             get { return _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); }
@@ -157,8 +132,6 @@ namespace UnityEngine
     public sealed class RectTransform : Transform
     {
         private Vector2 _sizeDelta = new Vector2(100f, 100f);
-        private Vector2 _anchorMin = new Vector2(0.5f, 0.5f);
-        private Vector2 _anchorMax = new Vector2(0.5f, 0.5f);
         private Vector2 _pivot = new Vector2(0.5f, 0.5f);
 
         internal RectTransform()
@@ -177,22 +150,9 @@ namespace UnityEngine
             set { _sizeDelta = value; }
         }
 
-        public Vector2 anchorMin
-        {
-            get { return _anchorMin; }
-            set { _anchorMin = value; }
-        }
-
-        public Vector2 anchorMax
-        {
-            get { return _anchorMax; }
-            set { _anchorMax = value; }
-        }
-
         public Vector2 pivot
         {
             get { return _pivot; }
-            set { _pivot = value; }
         }
 
         public Rect rect
@@ -206,8 +166,6 @@ namespace UnityEngine
             _localRotation = other._localRotation;
             _localScale = other._localScale;
             _sizeDelta = other._sizeDelta;
-            _anchorMin = other._anchorMin;
-            _anchorMax = other._anchorMax;
             _pivot = other._pivot;
         }
     }

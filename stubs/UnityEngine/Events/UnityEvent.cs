@@ -1,9 +1,8 @@
-// Stand-in for the Unity engine (UnityEngine.Events): UnityAction and UnityEvent with runtime
-// listeners, plus persistent listeners (the inspector's wiring, kept in a serialized list so that
-// Instantiate copies and re-binds them). Host hooks: AddPersistentListener, Calls.
+// Stand-in for the Unity engine (UnityEngine.Events): UnityAction and UnityEvent with persistent
+// listeners (the inspector's wiring, kept in a serialized list so that Instantiate copies and
+// re-binds them). Host hooks: AddPersistentListener, Calls.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine.Events
 {
@@ -16,22 +15,16 @@ namespace UnityEngine.Events
     {
         [SerializeField] private List<Delegate> _persistentCalls = new List<Delegate>();
         [SerializeField] private List<string> _persistentArguments = new List<string>();
-        private List<Delegate> _runtimeCalls;
 
-        /// <summary>Persistent listeners, then runtime ones (the host reads which handler a control calls).</summary>
+        /// <summary>The persistent listeners (the host reads which handler a control calls).</summary>
         public IEnumerable<Delegate> Calls
         {
-            get { return Persistent.Concat(Runtime).ToArray(); }
+            get { return Persistent.ToArray(); }
         }
 
         private List<Delegate> Persistent
         {
             get { return _persistentCalls ?? (_persistentCalls = new List<Delegate>()); }
-        }
-
-        private List<Delegate> Runtime
-        {
-            get { return _runtimeCalls ?? (_runtimeCalls = new List<Delegate>()); }
         }
 
         protected void AddPersistent(Delegate call, string argument = null)
@@ -52,37 +45,11 @@ namespace UnityEngine.Events
             var parameter = call.Method.GetParameters()[0].ParameterType;
             call.DynamicInvoke(Convert.ChangeType(ArgumentOf(call), parameter, System.Globalization.CultureInfo.InvariantCulture));
         }
-
-        protected void AddRuntime(Delegate call)
-        {
-            Runtime.Add(call);
-        }
-
-        protected void RemoveRuntime(Delegate call)
-        {
-            Runtime.Remove(call);
-        }
-
-        /// <summary>Removes the runtime listeners; the persistent ones stay, as in Unity.</summary>
-        public void RemoveAllListeners()
-        {
-            Runtime.Clear();
-        }
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        public void AddListener(UnityAction call)
-        {
-            AddRuntime(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            RemoveRuntime(call);
-        }
-
         /// <summary>Host hook: a listener wired "in the inspector" (serialized, copied by Instantiate).</summary>
         public void AddPersistentListener(UnityAction call)
         {
@@ -114,24 +81,8 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0> call)
-        {
-            AddRuntime(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            RemoveRuntime(call);
-        }
-
         /// <summary>Host hook: a listener wired "in the inspector" that receives the event's value.</summary>
         public void AddPersistentListener(UnityAction<T0> call)
-        {
-            AddPersistent(call);
-        }
-
-        /// <summary>Host hook: a listener wired "in the inspector" to a method without parameters.</summary>
-        public void AddPersistentListener(UnityAction call)
         {
             AddPersistent(call);
         }
@@ -140,14 +91,7 @@ namespace UnityEngine.Events
         {
             foreach (var call in Calls)
             {
-                if (call is UnityAction<T0> action)
-                {
-                    action(arg0);
-                }
-                else
-                {
-                    ((UnityAction)call)();
-                }
+                ((UnityAction<T0>)call)(arg0);
             }
         }
     }

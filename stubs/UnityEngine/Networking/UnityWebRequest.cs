@@ -40,11 +40,6 @@ namespace UnityEngine.Networking
             get { return isDone ? _call.Error : null; }
         }
 
-        public long responseCode
-        {
-            get { return isDone ? _call.ResponseCode : 0; }
-        }
-
         internal byte[] Body
         {
             get { return isDone ? _call.Body : null; }
@@ -90,11 +85,6 @@ namespace UnityEngine.Networking
         internal DownloadHandler(UnityWebRequest request)
         {
             _request = request;
-        }
-
-        public byte[] data
-        {
-            get { return _request.Body; }
         }
 
         public string text

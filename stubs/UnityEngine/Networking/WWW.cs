@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.WWW): a GET made for real (see HttpCall) that a coroutine
-// waits on; its bytes as text or as a texture (size read from a PNG header, else Unity's 8x8 stand-in
-// image), and EscapeURL.
-using System.Text;
+// waits on; its bytes as a texture (size read from a PNG header, else Unity's 8x8 stand-in image), and
+// EscapeURL.
 using System.Web;
 using UnityEngine.Networking;
 
@@ -13,11 +12,8 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             _call = new HttpCall("GET", url, null);
         }
-
-        public string url { get; private set; }
 
         public bool isDone
         {
@@ -46,11 +42,6 @@ namespace UnityEngine
         public byte[] bytes
         {
             get { return isDone && _call.Body != null ? _call.Body : new byte[0]; }
-        }
-
-        public string text
-        {
-            get { return Encoding.UTF8.GetString(bytes); }
         }
 
         public Texture2D texture

@@ -22,10 +22,7 @@ namespace UnityEngine
 
         public Material(Shader shader)
         {
-            this.shader = shader;
         }
-
-        public Shader shader { get; private set; }
 
         public void SetInt(string name, int value)
         {

@@ -24,13 +24,13 @@ namespace UnityEngine.UI
             _bottom = bottom;
         }
 
-        public int left { get { return _left; } set { _left = value; } }
+        public int left { get { return _left; } }
 
-        public int right { get { return _right; } set { _right = value; } }
+        public int right { get { return _right; } }
 
-        public int top { get { return _top; } set { _top = value; } }
+        public int top { get { return _top; } }
 
-        public int bottom { get { return _bottom; } set { _bottom = value; } }
+        public int bottom { get { return _bottom; } }
     }
 
     public abstract class LayoutGroup : MonoBehaviour
@@ -49,7 +49,6 @@ namespace UnityEngine.UI
         public enum Constraint
         {
             Flexible = 0,
-            FixedColumnCount = 1,
             FixedRowCount = 2
         }
 
@@ -60,7 +59,7 @@ namespace UnityEngine.UI
 
         public Vector2 cellSize { get { return _cellSize; } set { _cellSize = value; } }
 
-        public Vector2 spacing { get { return _spacing; } set { _spacing = value; } }
+        public Vector2 spacing { get { return _spacing; } }
 
         public Constraint constraint { get { return _constraint; } set { _constraint = value; } }
 

@@ -28,7 +28,6 @@ namespace UnityEngine.UI
 
                 return _image;
             }
-            set { _image = value; }
         }
     }
 

@@ -14,9 +14,6 @@ namespace GooglePlayGames.Native.Cwrapper
             VALID = 1,
             VALID_BUT_STALE = 2,
             ERROR_LICENSE_CHECK_FAILED = -1,
-            ERROR_INTERNAL = -2,
-            ERROR_NOT_AUTHORIZED = -3,
-            ERROR_VERSION_UPDATE_REQUIRED = -4,
             ERROR_TIMEOUT = -5
         }
     }
@@ -35,12 +32,6 @@ namespace GooglePlayGames.Native.Cwrapper
             var handle = NewHandle();
             Responses[handle] = ((CommonErrorStatus.ResponseStatus) status, cameraSupported, micSupported, writeStorageSupported);
             return handle;
-        }
-
-        /// <summary>Test hook: whether the response is still held (not disposed).</summary>
-        public static bool HasTestResponse(IntPtr handle)
-        {
-            return Responses.ContainsKey(handle);
         }
 
         public static void VideoManager_GetCaptureCapabilitiesResponse_Dispose(HandleRef self)
