@@ -47,7 +47,7 @@ namespace DG.Tweening
         }
 
         /// <summary>-1 loops forever.</summary>
-        public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween
+        public static T SetLoops<T>(this T t, int loops) where T : Tween
         {
             t.loops = loops == 0 ? 1 : loops;
             return t;

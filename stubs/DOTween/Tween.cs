@@ -10,11 +10,6 @@ namespace DG.Tweening
 
     public delegate void TweenCallback<in T>(T value);
 
-    public enum LoopType
-    {
-        Restart
-    }
-
     public enum Ease
     {
         Linear,

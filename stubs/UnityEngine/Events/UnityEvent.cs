@@ -19,24 +19,19 @@ namespace UnityEngine.Events
         /// <summary>The persistent listeners (the host reads which handler a control calls).</summary>
         public IEnumerable<Delegate> Calls
         {
-            get { return Persistent.ToArray(); }
-        }
-
-        private List<Delegate> Persistent
-        {
-            get { return _persistentCalls ?? (_persistentCalls = new List<Delegate>()); }
+            get { return _persistentCalls.ToArray(); }
         }
 
         protected void AddPersistent(Delegate call, string argument = null)
         {
-            Persistent.Add(call);
+            _persistentCalls.Add(call);
             _persistentArguments.Add(argument);
         }
 
         /// <summary>Host hook: the static argument a persistent call is wired with, or null.</summary>
         public string ArgumentOf(Delegate call)
         {
-            var index = Persistent.IndexOf(call);
+            var index = _persistentCalls.IndexOf(call);
             return index < 0 ? null : _persistentArguments[index];
         }
 
