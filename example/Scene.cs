@@ -113,22 +113,27 @@ namespace Host
 
         private static Button ButtonTo(GameObject parent, string name, UnityAction handler, string key = null)
         {
-            var button = Node(name, parent).AddComponent<Button>();
-            button.gameObject.AddComponent<Image>().sprite = Blank;
+            var button = NewButton(parent, name, key);
             button.onClick.AddPersistentListener(handler);
-            if (key != null)
-            {
-                Label(button.gameObject, "Title", key);
-            }
-
             return button;
         }
 
         private static Button ButtonTo<T>(GameObject parent, string name, UnityAction<T> handler, T argument, string key = null)
         {
-            var button = ButtonTo(parent, name, () => { }, key);
-            button.onClick = new Button.ButtonClickedEvent();
+            var button = NewButton(parent, name, key);
             button.onClick.AddPersistentListener(handler, argument);
+            return button;
+        }
+
+        private static Button NewButton(GameObject parent, string name, string key)
+        {
+            var button = Node(name, parent).AddComponent<Button>();
+            button.gameObject.AddComponent<Image>().sprite = Blank;
+            if (key != null)
+            {
+                Label(button.gameObject, "Title", key);
+            }
+
             return button;
         }
 
