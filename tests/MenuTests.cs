@@ -154,6 +154,34 @@ namespace Tests
         }
 
         [Fact]
+        public void AfterTheWholeGameTheMenuArcPinsThePlayerAtTheEndOfTheLastPack()
+        {
+            using (var play = new Play().Start())
+            {
+                PlayerSettings.Instance.UpdateProgress(13, "en");
+                play.Do("touch PackProgressView\nwait 1\nswipe tin\nswipe wet\nswipe wire\nswipe twin\nswipe winter\nwait 8\n" + BackToMenu);
+                var arc = play.Host.Scene.Router.mainMenuView.GetComponentInChildren<GameProgressArcView>();
+                Assert.Equal(11, arc.GetComponentsInChildren<PlayerProfilePinView>(true).Length);
+                Assert.True(Field<System.Collections.Generic.List<UnityEngine.RectTransform>>(arc, "_playerProfilePinViews")[0].gameObject.activeSelf);
+                Assert.Equal(13 * 30f - 90, Field<float>(arc, "_angleOffset")); // the end of pack 12, the last
+            }
+        }
+
+        [Fact]
+        public void ABotThatReachesTheTotalScoreIsDroppedAndReplaced()
+        {
+            using (var play = new Play().Start())
+            {
+                PlayerSettings.Instance.FriendsInfoList = new System.Collections.Generic.List<PlayerInfo> { new PlayerInfo("5", 14, true, 100) };
+                PlayerSettings.Instance.LastBotsSimulationDate = DateTime.Now.AddHours(-1);
+                play.Do(OpenPacks + "\n" + BackToMenu);
+                var bots = PlayerSettings.Instance.FriendsInfoList;
+                Assert.Equal(10, bots.Count);
+                Assert.DoesNotContain(bots, bot => bot.score >= 14);
+            }
+        }
+
+        [Fact]
         public void BotsMoveOnOnlyForWholeHoursSinceTheLastSimulation()
         {
             using (var play = new Play().Start())

@@ -164,10 +164,10 @@ namespace Fillwords.Views
                             // never grows.
                             friendsInfoList[i].score +=
                                 UnityEngine.Random.Range(0, Mathf.RoundToInt(3f * hoursFromLastSimulation * friendsInfoList[i].score / 100f));
-                            if (friendsInfoList[i].score > totalScore)
+                            if (friendsInfoList[i].score >= totalScore)
                             {
-                                // Bots that pass the total score are dropped and then replaced
-                                // with new bots by GenerateBots.
+                                // Bots that reach or pass the total score are dropped and then
+                                // replaced with new bots by GenerateBots.
                                 friendsInfoList.RemoveAt(i);
                             }
                         }
@@ -208,6 +208,9 @@ namespace Fillwords.Views
                 _playerProfilePinViews.Add(playerProfilePinView);
 
                 var levelInfo = Singleton<PacksInfo>.Instance.ScoreToLevelInfo(playerInfo.score);
+                // A score at or past the total (pack -1) stands at the end of the last pack.
+                if (levelInfo.x < 0)
+                    levelInfo = new IntVector2(_packsInfo.PacksCount - 1, _packsInfo.packLevelsCount[_packsInfo.PacksCount - 1]);
                 // Angle is the full segments of completed packs plus the fraction of levels done
                 // in the current pack, capped at one segment.
                 var playerPorgressAngle = segmentAngle * levelInfo.x + segmentAngle * Mathf.Min(1f, 1f * levelInfo.y / Singleton<PacksInfo>.Instance.packLevelsCount[levelInfo.x]);
