@@ -138,6 +138,18 @@ namespace Tests
         }
 
         [Fact]
+        public void TwoBacksOneFrameApartInALevelEndOnTheMenuAndLevelsStillOpensThePackList()
+        {
+            using (var play = new Play().Start())
+            {
+                play.Do("touch PackProgressView\nwait 1\ntap TutorialInfoDialogController.OnCloseButtonClick\nwait 1\nback\nback\nwait 2");
+                Assert.StartsWith("view: MainMenuView", play.Do("screen"));
+                Assert.False(play.Host.Scene.Dialogs.LoadingScreenController.gameObject.activeSelf);
+                Assert.StartsWith("view: SelectPacksView", play.Do(OpenPacks + "\nscreen"));
+            }
+        }
+
+        [Fact]
         public void TheArcShowsThePlayerAndTenBotsAndADragStaysWithinItsBounds()
         {
             using (var play = new Play().Start())

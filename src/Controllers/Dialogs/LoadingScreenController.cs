@@ -47,12 +47,15 @@ namespace Fillwords.Controllers.Dialogs
         }
 
         /// <summary>
-        /// A new fade kills the one running, so a hide cut short by a show never deactivates the
-        /// cover.
+        /// A new fade completes the one running, so its callback still runs (a cut-short fade in
+        /// still swaps the views); the fade out that callback starts is dropped, and a cover that
+        /// a cut-short fade out hid is shown again for the new fade.
         /// </summary>
         private void Fade(float alpha, bool animated, Action onComplete)
         {
+            _canvasGroup.DOKill(true);
             _canvasGroup.DOKill();
+            gameObject.SetActive(true);
 
             if (animated)
             {
