@@ -221,7 +221,7 @@ namespace Host
             (target as IPointerUpHandler)?.OnPointerUp(eventData);
         }
 
-        /// <summary>The open view, the open dialogs and every visible text.</summary>
+        /// <summary>The open view, the open dialogs, every visible text and every visible picture but the blank one.</summary>
         public string Screen()
         {
             var router = Scene.Router;
@@ -236,6 +236,11 @@ namespace Host
             foreach (var label in labels.Select(l => inOrder[Path(l.transform)].Dequeue()))
             {
                 text.AppendLine("  " + Path(label.transform) + ": " + label.text.Replace("\n", " / "));
+            }
+
+            foreach (var image in Active<Image>().Where(i => i.sprite != null && i.sprite != Scene.Blank && Visible(i.transform)))
+            {
+                text.AppendLine("  " + Path(image.transform) + ": picture " + image.sprite.rect.width + "x" + image.sprite.rect.height);
             }
 
             return text.ToString();
@@ -283,7 +288,7 @@ namespace Host
                 }
             }
 
-            var graphic = transform.GetComponent<Text>();
+            var graphic = transform.GetComponent<Graphic>();
             return graphic.color.a > 0.01f;
         }
 

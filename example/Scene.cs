@@ -4,6 +4,7 @@
 // references set, as a scene load does.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Facebook.Unity;
 using Fillword.Models.Pool;
 using Fillwords.Controllers;
@@ -35,17 +36,22 @@ namespace Host
 
         private static PurchasesController _purchases;
 
-        private static readonly Sprite Blank = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
+        internal static readonly Sprite Blank = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
 
-        /// <summary>The friends the Facebook and VK stand-ins answer with (--friends N).</summary>
+        /// <summary>Every user's picture: a file:// URL of the host's blank placeholder PNG.</summary>
+        public static readonly string PictureUrl = new Uri(Path.Combine(AppContext.BaseDirectory, "Picture.png")).AbsoluteUri;
+
+        /// <summary>The local users and the friends the Facebook and VK stand-ins answer with (--friends N).</summary>
         public static void FillFriends(int count)
         {
+            FB.LocalUser.PictureUrl = PictureUrl;
+            VKSDK.LocalUser.PictureUrl = PictureUrl;
             FB.LocalFriends.Clear();
             VKSDK.LocalFriends.Clear();
             for (var i = 1; i <= count; i++)
             {
-                FB.LocalFriends.Add(("fb-friend-" + i, "Friend " + i, string.Empty));
-                VKSDK.LocalFriends.Add(("vk-friend-" + i, "Friend " + i, string.Empty));
+                FB.LocalFriends.Add(("fb-friend-" + i, "Friend " + i, PictureUrl));
+                VKSDK.LocalFriends.Add(("vk-friend-" + i, "Friend " + i, PictureUrl));
             }
         }
 

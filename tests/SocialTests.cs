@@ -71,15 +71,16 @@ namespace Tests
                 using (var play = new Play().Start())
                 {
                     FB.LocalUser = (NewUser(), "Me", string.Empty);
-                    FB.LocalFriends.Add((friend, "Friend", string.Empty));
+                    FB.LocalFriends.Add((friend, "Friend", Host.Scene.PictureUrl));
                     play.Do(Login);
 
                     Assert.True(PlayerSettings.Instance.IsSocialNetworkLinked(SocialPlatform.Facebook));
                     Assert.NotEqual(friendCode, PlayerSettings.Instance.SessionCode);
                     Assert.Equal(PlayerSettings.Instance.SessionCode, server.Ask("oauth/fb", "token", "token:" + FB.LocalUser.Id));
                     Assert.Equal(friend + " 1 False 100", Assert.Single(PlayerSettings.Instance.FriendsInfoList).Description());
-                    // The friend's pin on the arc asks for its picture.
-                    Assert.True(play.Logged("[Facebook] API GET /" + friend + "/picture"));
+                    // The friend's pin on the arc shows its downloaded picture (the host's 64x64 PNG).
+                    var pins = UnityEngine.Object.FindObjectsOfType<Fillwords.Views.PlayerProfilePinView>();
+                    Assert.Single(pins, pin => pin.avatarImage.sprite.rect.width == 64);
                 }
             }
         }

@@ -1,8 +1,10 @@
 // Stand-in for the Unity engine's HTTP transport (shared by UnityWebRequest and WWW): one real HTTP
 // call made with HttpClient on a task. GAME_HOST_MAP (`host:port=host:port`, comma-separated) sends a
 // request for a mapped host:port to the other address; the host only reaches loopback addresses, so
-// any other host fails at once as unresolvable.
+// any other host fails at once as unresolvable. A file:// URL answers the file's bytes, or an error
+// when it is missing.
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -56,6 +58,12 @@ namespace UnityEngine.Networking
             try
             {
                 var uri = Map(new Uri(url));
+                if (uri.IsFile)
+                {
+                    Body = File.ReadAllBytes(uri.LocalPath);
+                    return;
+                }
+
                 if (!IsLoopback(uri))
                 {
                     Error = "Cannot resolve destination host";

@@ -105,9 +105,11 @@ namespace UnityEngine
         {
         }
 
+        public Rect rect { get; private set; }
+
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite();
+            return new Sprite { rect = rect };
         }
     }
 
