@@ -303,7 +303,6 @@ namespace Host
             var menu = view.AddComponent<MainMenuController>();
             menu.packProgressView = PackRing(view, "PackRing", PackProgressView.PackProgressViewType.MainMenu);
             menu.gameProgressArcView = ProgressArc(view);
-            menu.dailyLevelTimerText = Label(view, "DailyTimer");
             menu.dailyLevelTutorialCursorView = Cursor(view, "DailyCursor");
             ButtonTo(view, "PacksButton", menu.OnSelectPackClick, "Menu.Packs");
             ButtonTo(view, "DailyButton", menu.OnDailyLevelClick, "Menu.Daily");

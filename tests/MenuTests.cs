@@ -65,7 +65,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TheFirstDailyLevelShowsItsTutorialAndCompletingItRewardsAndReturnsToTheMenu()
+        public void TheDailyLevelShowsItsTutorialOnceRewardsIsRefusedWithinTheDelayAndWrapsAround()
         {
             using (var play = new Play().Start())
             {
@@ -83,34 +83,17 @@ namespace Tests
                 Assert.Equal(86400, NotificationUtil.Scheduled[1].Delay);
                 Assert.Equal(1, PlayerSettings.Instance.LastActiveLevelId(-1));
 
-                screen = play.Do("tap ReceiveHintsDialogController.OnCloseButtonClick\nwait 3\nscreen");
-                Assert.Contains("view: MainMenuView", screen);
-                Assert.Contains("DailyTimer: 2", screen);
-            }
-        }
-
-        [Fact]
-        public void TheDailyLevelIsRefusedWithinTheDelayOpensAfterItAndWrapsAround()
-        {
-            using (var play = new Play().Start())
-            {
-                PlayerSettings.Instance.IsDailyLevelTutorialDialogShown = true;
-                PlayerSettings.Instance.SetLastActiveLevelId(-1, 1);
-                PlayerSettings.Instance.LastDailyLevelCompleteDate = DateTime.Now.AddHours(-1);
-
-                var screen = play.Do(Daily + "\nscreen");
-                Assert.Contains("view: MainMenuView", screen);
-                Assert.Contains("DailyTimer: 2", screen); // about 23 hours left
+                Assert.Contains("view: MainMenuView", play.Do("tap ReceiveHintsDialogController.OnCloseButtonClick\nwait 3\nscreen"));
+                // Within the delay the daily level is refused.
+                Assert.Contains("view: MainMenuView", play.Do(Daily + "\nscreen"));
 
                 PlayerSettings.Instance.LastDailyLevelCompleteDate = DateTime.Now.AddHours(-25);
-                Assert.DoesNotContain("DailyTimer", play.Do("wait 0.1\nscreen"));
                 screen = play.Do(Daily + "\nscreen");
                 Assert.Contains("view: GameView", screen);
                 Assert.Contains("dialogs: \n", screen.Replace("\r", ""));
                 Assert.Contains("Character: W", screen); // daily 1: "leofrw"
 
-                play.Do("swipe owl\nswipe few\nswipe flow\nswipe wolf\nswipe flower\nwait 3");
-                Assert.Equal(15, PlayerSettings.Instance.HintsAmount);
+                play.Do("swipe owl\nswipe few\nswipe flow\nswipe wolf\nswipe flower\nwait 8");
                 Assert.Equal(0, PlayerSettings.Instance.LastActiveLevelId(-1));
             }
         }

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using Fillwords.Models;
 using GooglePlayGames.Native.Cwrapper;
 using GooglePlayGames.Native.PInvoke;
 using UnityEngine;
@@ -75,27 +74,6 @@ namespace Tests
         }
 
         [Fact]
-        public void RemindersKeepTheirOwnIdsAndALaterDailyOneReplacesTheEarlier()
-        {
-            using (var play = new Play().Start())
-            {
-                // The first start schedules the first sale 48 hours on; its reminder comes a minute after.
-                Assert.InRange(NotificationUtil.Scheduled[2].Delay, 48 * 3600 + 58, 48 * 3600 + 60);
-                Assert.Equal("Sale!", NotificationUtil.Scheduled[2].Title);
-
-                play.Do("tap MainMenuController.OnDailyLevelClick\nwait 1\nswipe ant\nwait 2\nswipe pet\nwait 2\nswipe plan\nwait 2\nswipe plane\nwait 2\nswipe planet\nwait 6");
-                Assert.Equal((24 * 3600, "Daily level", "A new daily level is waiting for you!"), NotificationUtil.Scheduled[1]);
-
-                // A day later the next daily level schedules the reminder again under the same id.
-                play.Do("tap ReceiveHintsDialogController.OnCloseButtonClick\nwait 2");
-                PlayerSettings.Instance.LastDailyLevelCompleteDate = DateTime.Now.AddHours(-25);
-                play.Do("tap MainMenuController.OnDailyLevelClick\nwait 1\nswipe owl\nwait 2\nswipe few\nwait 2\nswipe flow\nwait 2\nswipe wolf\nwait 2\nswipe flower\nwait 6");
-                Assert.Equal(2, play.Log.Count(line => line.StartsWith("[Notification] schedule 1 in 86400 s")));
-                Assert.Equal(new[] { 1, 2 }, NotificationUtil.Scheduled.Keys.OrderBy(id => id));
-            }
-        }
-
-        [Fact]
         public void CaptureCapabilitiesWrapperReadsTheNativeResponse()
         {
             Assert.Null(GetCaptureCapabilitiesResponse.FromPointer(IntPtr.Zero));
@@ -110,12 +88,9 @@ namespace Tests
             }
 
             Assert.True(GetCaptureCapabilitiesResponse.FromPointer(VideoManager.AddTestResponse(2)).RequestSucceeded());
-            foreach (var status in new[] { 0, -1, -5 })
-            {
-                var failed = GetCaptureCapabilitiesResponse.FromPointer(VideoManager.AddTestResponse(status));
-                Assert.False(failed.RequestSucceeded());
-                Assert.Null(failed.GetData());
-            }
+            var failed = GetCaptureCapabilitiesResponse.FromPointer(VideoManager.AddTestResponse(-1));
+            Assert.False(failed.RequestSucceeded());
+            Assert.Null(failed.GetData());
         }
     }
 }

@@ -617,7 +617,8 @@ namespace Fillwords.Controllers
             {
                 _alreadyFoundWords.Add(selectedWord);
 
-                // Each new extra word counts the bonus goal down; at zero it gives its hints and a new goal.
+                // Each new extra word counts the bonus goal down; at zero it gives its hints and a
+                // new goal.
                 if (--PlayerSettings.Instance.BonusHintsRemainWordsAmount <= 0)
                 {
                     var prevAim = PlayerSettings.Instance.BonusHintsAimWordsAmount;

@@ -5,7 +5,6 @@ using Fillwords.Utils;
 using Fillwords.Views;
 using Fillwords.Views.Packs;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Fillwords.Controllers
 {
@@ -17,11 +16,6 @@ namespace Fillwords.Controllers
     {
         public PackProgressView packProgressView;
         public GameProgressArcView gameProgressArcView;
-
-        /// <summary>
-        /// Shows the time left until the next daily level, and is hidden while it is open.
-        /// </summary>
-        public Text dailyLevelTimerText;
         public TutorialCursorView dailyLevelTutorialCursorView;
 
         #region LifeCycle
@@ -29,14 +23,8 @@ namespace Fillwords.Controllers
         private void OnEnable()
         {
             UpdatePackProgressView();
-            UpdateDailyLevelTimer();
 
             dailyLevelTutorialCursorView.gameObject.SetActive(!PlayerSettings.Instance.IsDailyLevelTutorialShown);
-        }
-
-        private void Update()
-        {
-            UpdateDailyLevelTimer();
         }
 
         #endregion
@@ -106,17 +94,6 @@ namespace Fillwords.Controllers
             var passedSeconds = (DateTime.Now - PlayerSettings.Instance.LastDailyLevelCompleteDate).TotalSeconds;
 
             return (int)Math.Ceiling(Math.Max(0, Fillword.Utils.Consts.DailyLevelDelayHours * 3600 - passedSeconds));
-        }
-
-        private void UpdateDailyLevelTimer()
-        {
-            var secondsLeft = DailyLevelSecondsLeft();
-
-            dailyLevelTimerText.gameObject.SetActive(secondsLeft > 0);
-            if (secondsLeft > 0)
-            {
-                dailyLevelTimerText.text = Utils.Utils.TimeToStringFormat(secondsLeft);
-            }
         }
 
         #endregion

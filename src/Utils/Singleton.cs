@@ -4,7 +4,7 @@ namespace Fillwords.Utils
 {
     /// <summary>
     /// A scene behaviour of which one instance serves the whole game. The instance is the scene's
-    /// T, found once even while inactive; when the scene has none, one is made on a new object.
+    /// T, found once even while inactive.
     /// </summary>
     public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
     {
@@ -17,11 +17,6 @@ namespace Fillwords.Utils
                 if (_instance == null)
                 {
                     _instance = FindObjectOfType<T>(true);
-
-                    if (_instance == null)
-                    {
-                        _instance = new GameObject(typeof(T).Name).AddComponent<T>();
-                    }
                 }
 
                 return _instance;

@@ -26,7 +26,6 @@ namespace GameServer
         private sealed class Profile
         {
             public string SessionCode;
-            public string Platform;
             public string Data = string.Empty;
             public string LastLocale;
             public readonly Dictionary<string, int> Scores = new Dictionary<string, int>();
@@ -114,7 +113,7 @@ namespace GameServer
 
             if (route.Length == 1 && first == "create" && post)
             {
-                var profile = new Profile { SessionCode = NewSessionCode(), Platform = fields["platform"] };
+                var profile = new Profile { SessionCode = NewSessionCode() };
                 Profiles[profile.SessionCode] = profile;
                 return Response(profile.SessionCode);
             }

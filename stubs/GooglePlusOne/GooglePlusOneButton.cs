@@ -1,5 +1,5 @@
-// Stand-in for the Google +1 button plugin (BelreZa.Utils.GooglePlusOne): not rebuilt; the button
-// is only a shown flag (cleared on Engine.Reset).
+// Stand-in for the Google +1 button plugin (BelreZa.Utils.GooglePlusOne): not rebuilt; showing and
+// hiding the button only log a line.
 using UnityEngine;
 
 namespace BelreZa.Utils.GooglePlusOne
@@ -8,24 +8,14 @@ namespace BelreZa.Utils.GooglePlusOne
     {
         public static GooglePlusOneButton Instance { get; } = new GooglePlusOneButton();
 
-        static GooglePlusOneButton()
-        {
-            Engine.Resetting += () => Instance.Shown = false;
-        }
-
-        /// <summary>Test hook: whether the button is on screen.</summary>
-        public bool Shown { get; private set; }
-
         public void ShowGooglePlusOneButton()
         {
             Debug.Log("[GooglePlusOne] show");
-            Shown = true;
         }
 
         public void HideGooglePlusOneButton()
         {
             Debug.Log("[GooglePlusOne] hide");
-            Shown = false;
         }
     }
 }

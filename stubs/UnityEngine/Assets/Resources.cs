@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.Resources, TextAsset): Load("A/B") reads <Engine.ResourcesPath>/A/B.*:
-// .json/.txt/.bytes as a TextAsset, .png as a Sprite (or its Texture2D), .wav/.ogg as a blank AudioClip.
+// .json as a TextAsset, .png as a Sprite.
 // A missing file gives null.
 using System;
 using System.IO;
@@ -53,21 +53,12 @@ namespace UnityEngine
             switch (Path.GetExtension(file).ToLowerInvariant())
             {
                 case ".json":
-                case ".txt":
-                case ".bytes":
                     return type.IsAssignableFrom(typeof(TextAsset)) ? new TextAsset(File.ReadAllBytes(file)) : null;
                 case ".png":
                     Png.TryReadSize(File.ReadAllBytes(file), out var width, out var height);
-                    var texture = new Texture2D(width, height);
-                    if (type.IsAssignableFrom(typeof(Sprite)))
-                    {
-                        return Sprite.Create(texture, new Rect(0, 0, width, height), new Vector2(0.5f, 0.5f));
-                    }
-
-                    return type.IsAssignableFrom(typeof(Texture2D)) ? texture : null;
-                case ".wav":
-                case ".ogg":
-                    return type.IsAssignableFrom(typeof(AudioClip)) ? AudioClip.Create(string.Empty, 0, 1, 44100, false) : null;
+                    return type.IsAssignableFrom(typeof(Sprite))
+                        ? Sprite.Create(new Texture2D(width, height), new Rect(0, 0, width, height), new Vector2(0.5f, 0.5f))
+                        : null;
                 default:
                     return null;
             }
