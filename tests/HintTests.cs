@@ -92,6 +92,8 @@ namespace Tests
             {
                 var screen = play.Do(OpenLevel + "\ntap GameController.OnSkipLevelClick\nwait 1\nscreen");
                 Assert.Contains("Message: Skip this level? All its words will be revealed.", screen);
+                play.Do("back\nwait 1\ntap GameController.OnSkipLevelClick\nwait 1");
+                Assert.True(play.Logged("skip_level_bought_cancel"));
 
                 play.Do("tap RequestDialogController.OnAcceptButtonClick\nwait 1");
                 Assert.True(play.Logged("[IAP] purchase skip_level: unpaid"));

@@ -152,6 +152,8 @@ namespace Tests
             {
                 PlayerSettings.Instance.UpdateProgress(1, "en");
                 play.Do(Open + "\n" + Close + "\nswipe top\nwait 1\nswipe opt\nwait 1\n" + Close + "\n" + Leave);
+                // Another language's progress, as a server state brings it, leaves this board alone.
+                PlayerSettings.Instance.UpdateProgress(5, "ru");
 
                 play.Start();
                 play.Do(Open + "\n" + Close);

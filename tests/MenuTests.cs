@@ -95,6 +95,8 @@ namespace Tests
 
                 play.Do("swipe owl\nswipe few\nswipe flow\nswipe wolf\nswipe flower\nwait 8");
                 Assert.Equal(0, PlayerSettings.Instance.LastActiveLevelId(-1));
+                // Back closes the hints dialog as its button does: to the menu.
+                Assert.Contains("view: MainMenuView", play.Do("back\nwait 3\nscreen"));
             }
         }
 
@@ -106,6 +108,11 @@ namespace Tests
                 var screen = play.Do("tap MainMenuController.OnSettingsClick\nwait 1\nback\nwait 1\nscreen");
                 Assert.Contains("view: MainMenuView\ndialogs: \n", screen.Replace("\r", ""));
                 Assert.False(play.Host.Quit);
+
+                var closed = 0;
+                Fillwords.Controllers.Dialogs.DialogsManager.Instance.ShowInfoDialog("", "", () => closed++);
+                play.Do("wait 1\nback\nwait 1");
+                Assert.Equal(1, closed);
 
                 // Pack 2 offers the rate dialog, which back can't close.
                 PlayerSettings.Instance.UnlockedPackId = 2;

@@ -45,6 +45,7 @@ namespace Tests
 
         [Theory]
         [InlineData(4, true)]
+        [InlineData(14, true)]
         [InlineData(0, false)]
         public void TheServerStateIsTakenOnlyWhenNewer(int serverScore, bool taken)
         {
@@ -57,14 +58,14 @@ namespace Tests
                 PlayerSettings.Instance.SessionCode = code;
                 var screen = play.Do(FirstLevel + "\nscreen");
 
-                Assert.Equal(taken ? 4 : 1, PlayerSettings.Instance.CurrentScore());
+                Assert.Equal(taken ? serverScore : 1, PlayerSettings.Instance.CurrentScore());
                 Assert.Equal(taken ? 25 : 10, PlayerSettings.Instance.HintsAmount);
                 Assert.Equal(taken, PlayerSettings.Instance.NoAds);
                 Assert.Contains("Badge/Count: " + (taken ? 25 : 10), screen);
                 // The local state goes back up after the fetch.
                 var stored = server.Ask("data", "scode", code);
                 Assert.Contains("\"hints\":" + (taken ? 25 : 10), stored);
-                Assert.Contains("\"en\":" + (taken ? 4 : 1), stored);
+                Assert.Contains("\"en\":" + (taken ? serverScore : 1), stored);
             }
         }
 

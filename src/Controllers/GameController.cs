@@ -81,10 +81,11 @@ namespace Fillwords.Controllers
         private void OnDisable()
         {
             // Time played is only added up for scoring levels in normal packs. It is added to the
-            // stored total here so a session left mid-level still counts.
+            // stored total here so a session left mid-level still counts, and only once.
             if (_isScoringLevel && _packId >= 0)
             {
                 PlayerSettings.Instance.PlayingLevelTime += (int)_playingLevelTime;
+                _playingLevelTime = 0;
             }
         }
 

@@ -321,6 +321,11 @@ namespace Fillwords.Models
     public void UpdateProgress(int score, string localeName)
     {
       IntVector2 levelInfo = Singleton<PacksInfo>.Instance.ScoreToLevelInfo(score);
+      // A score at or past the total (pack -1) has finished the last pack.
+      if (levelInfo.x < 0)
+      {
+        levelInfo = new IntVector2(Singleton<PacksInfo>.Instance.PacksCount - 1, Singleton<PacksInfo>.Instance.packLevelsCount[Singleton<PacksInfo>.Instance.PacksCount - 1]);
+      }
       
       for (int i = 0; i < levelInfo.x; i++)
       {
@@ -328,15 +333,14 @@ namespace Fillwords.Models
       }
       for (int i = 0; i <= levelInfo.x; i++)
       {
-        // SetBoardState keys by the current locale, not by localeName.
-        SetBoardState(i, string.Empty);
+        PlayerPrefs.SetString(BoardStatePropertyName + localeName + i, string.Empty);
       }
 
-      // A score at or past the total arrives here with pack -1.
       PlayerPrefs.SetInt(UnlockedPackIdPropertyName + localeName, levelInfo.x);
       PlayerPrefs.SetInt(UnlockedLevelIdPropertyName + localeName + levelInfo.x, levelInfo.y);
       PlayerPrefs.SetInt(LastActivePackIdPropertyName + localeName, levelInfo.x);
-      PlayerPrefs.SetInt(LastActiveLevelIdPropertyName + localeName + levelInfo.x, levelInfo.y);
+      // A finished last pack starts over at its first level, as GameController leaves it.
+      PlayerPrefs.SetInt(LastActiveLevelIdPropertyName + localeName + levelInfo.x, levelInfo.y % Singleton<PacksInfo>.Instance.packLevelsCount[levelInfo.x]);
     }
     public void SetLastActiveLevelId(int packId, int levelId)
     {

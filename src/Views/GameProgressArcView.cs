@@ -182,8 +182,8 @@ namespace Fillwords.Views
             var unlockedPackId = PlayerSettings.Instance.UnlockedPackId;
             var unlockedLevelId = PlayerSettings.Instance.UnlockedLevelId(unlockedPackId);
 
-            // The local player is placed first with an empty id; this list is the one stored in
-            // PlayerSettings, so the entry goes into that stored list as well.
+            // The local player is placed first with an empty id, in this copy only: the list was
+            // stored before, and the stored list drops entries without an id.
             friendsInfoList.Insert(0, new PlayerInfo(string.Empty, Singleton<PacksInfo>.Instance.LevelInfoToScore(new IntVector2(unlockedPackId, unlockedLevelId)), false, 100));
 
             UpdatePlayersInfoViews(friendsInfoList);

@@ -103,8 +103,16 @@ namespace Fillwords.Views
 	        
 	        yield return www;
 
+	        // A failed fetch keeps the default avatar and caches nothing, so a later pin tries again.
+	        if (!string.IsNullOrEmpty(www.error))
+	        {
+		        www.Dispose();
+		        yield break;
+	        }
+
 	        // A new sprite is made on every fetch; the cache entry below keeps it for later pins.
 	        avatarImage.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+	        www.Dispose();
 
 	        if (!string.IsNullOrEmpty(_userId))
 	        {

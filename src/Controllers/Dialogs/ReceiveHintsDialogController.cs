@@ -21,12 +21,26 @@ namespace Fillwords.Controllers.Dialogs
         
         public void OnCloseButtonClick()
         {
+            CloseDialog();
+        }
+
+        /// <summary>
+        /// The button and the back key both close here, so the callback runs either way, and only
+        /// once while the dialog closes.
+        /// </summary>
+        public override void CloseDialog()
+        {
+            if (!IsDialogOpen)
+            {
+                return;
+            }
+
             if (_onCloseDialogDelegate != null)
             {
                 _onCloseDialogDelegate();
             }
 
-            CloseDialog();
+            base.CloseDialog();
         }
     }
 }

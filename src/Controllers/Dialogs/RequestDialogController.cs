@@ -4,8 +4,8 @@ using UnityEngine.UI;
 namespace Fillwords.Controllers.Dialogs
 {
     /// <summary>
-    /// Two-button prompt. Only the delegate of the pressed button runs, and both paths close the
-    /// dialog.
+    /// Two-button prompt. Only the delegate of the pressed button runs (back counts as close), and
+    /// both paths close the dialog.
     /// </summary>
     public class RequestDialogController : BaseDialogController
     {
@@ -37,11 +37,6 @@ namespace Fillwords.Controllers.Dialogs
 
         public void OnCloseButtonClick()
         {
-            if (_onCloseDialogDelegate != null)
-            {
-                _onCloseDialogDelegate();
-            }
-
             CloseDialog();
         }
 
@@ -52,7 +47,21 @@ namespace Fillwords.Controllers.Dialogs
                 _onAcceptDialogDelegate();
             }
 
-            CloseDialog();
+            // The base close, so accepting doesn't also run the close delegate.
+            base.CloseDialog();
+        }
+
+        /// <summary>
+        /// The close button and the back key both close here, so the close delegate runs either way.
+        /// </summary>
+        public override void CloseDialog()
+        {
+            if (_onCloseDialogDelegate != null)
+            {
+                _onCloseDialogDelegate();
+            }
+
+            base.CloseDialog();
         }
     }
 }

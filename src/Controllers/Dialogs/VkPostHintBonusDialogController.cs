@@ -44,6 +44,10 @@ namespace Fillwords.Controllers.Dialogs
                     {
                         PostWallMessage(socialPlatform);
                     }
+                    else
+                    {
+                        postButton.interactable = true;
+                    }
                 });
             }
         }
@@ -66,8 +70,7 @@ namespace Fillwords.Controllers.Dialogs
                         // doesn't reopen the store.
                         base.CloseDialog();
                     }
-                    // Re-enabled after any result. If login fails before a post is attempted, it
-                    // stays disabled.
+                    // Re-enabled after any result, as after a failed login.
                     postButton.interactable = true;
                 });
         }

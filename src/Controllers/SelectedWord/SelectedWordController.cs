@@ -105,8 +105,7 @@ namespace Fillwords.Controllers.SelectedWord
 		private void Layout()
 		{
 			var cellSizeX = (this._rectTransform.rect.height - this._gridLayout.padding.top - this._gridLayout.padding.bottom);
-			// Gaps use spacing.y, although the gaps sit between cells along the width.
-			var cellSizeY = (this._rectTransform.rect.width - this._gridLayout.padding.left - this._gridLayout.padding.right - (this.transform.childCount - 1)*this._gridLayout.spacing.y)/this.transform.childCount;
+			var cellSizeY = (this._rectTransform.rect.width - this._gridLayout.padding.left - this._gridLayout.padding.right - (this.transform.childCount - 1)*this._gridLayout.spacing.x)/this.transform.childCount;
 			var cellSize = Mathf.Min(cellSizeX, cellSizeY);
 			this._gridLayout.cellSize = new Vector2(cellSize, cellSize);
 		}

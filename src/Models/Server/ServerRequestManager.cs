@@ -11,7 +11,7 @@ namespace Fillwords.Models.Server
 {
 	public class ServerRequestManager : Singleton<ServerRequestManager>
 	{
-		private static readonly string 		ServerUri 					= "http://accounts.wordgame-server.example:8080/api";
+		private static readonly string 		ServerUri 					= "https://accounts.wordgame-server.example:8080/api";
 		private static readonly string 		Version 					= "v1.0";
 
 		private List<BaseRequest> 			_sessionRequestsQueue 		= new List<BaseRequest>();
@@ -179,6 +179,8 @@ namespace Fillwords.Models.Server
 			{
 				onSuccess(www.downloadHandler.text);
 			}
+
+			www.Dispose();
 		}
 	}
 }

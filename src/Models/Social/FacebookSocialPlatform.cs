@@ -146,6 +146,10 @@ namespace Fillwords.Models.Social
                             getUserProfilePictureUrlDelegate(url);
                         }
                     }
+                    else if (getUserProfilePictureUrlDelegate != null)
+                    {
+                        getUserProfilePictureUrlDelegate(null);
+                    }
                 }
                 catch (System.Exception)
                 {

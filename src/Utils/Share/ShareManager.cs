@@ -59,6 +59,8 @@ namespace Fillwords.Utils.Share
                     imageBytes = image.EncodeToPNG();
                 }
 
+                UnityEngine.Object.Destroy(image);
+
                 shareImageInterface.ShareImage(imageBytes, LocalizedStringHelper.Instance.LocalizedString("Share.AskFriends.Text"), link,
                     LocalizedStringHelper.Instance.LocalizedString("Share.AskFriends.Subject"));
             }

@@ -16,6 +16,7 @@ namespace Fillwords.Views.Utils
         private GridLayoutGroup _gridLayoutGroup;
         
         private Vector2 _gridLayoutGroupSize;
+        private int _gridLayoutGroupChildCount;
         
         #region LifeCycle
 
@@ -34,14 +35,15 @@ namespace Fillwords.Views.Utils
 
             if (_gridLayoutGroup.transform.childCount > 0)
             {
-                // Recomputes only when the size changes, not every frame.
+                // Recomputes only when the size or the number of children changes, not every frame.
                 if (Mathf.Abs(currentSize.x - _gridLayoutGroupSize.x) > Mathf.Epsilon ||
-                    Mathf.Abs(currentSize.y - _gridLayoutGroupSize.y) > Mathf.Epsilon)
+                    Mathf.Abs(currentSize.y - _gridLayoutGroupSize.y) > Mathf.Epsilon ||
+                    _gridLayoutGroup.transform.childCount != _gridLayoutGroupChildCount)
                 {
                     _gridLayoutGroupSize = currentSize;
                     
                     Debug.Log(_gridLayoutGroupSize);
-                    var childCount = _gridLayoutGroup.transform.childCount;
+                    var childCount = _gridLayoutGroupChildCount = _gridLayoutGroup.transform.childCount;
 
                     // Per-cell width after padding and gaps, e.g. 500 wide, 10+10 padding, 4
                     // children, 20 spacing: (500-20-60)/4 = 105.

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's HTTP transport (shared by UnityWebRequest and WWW): one real HTTP
 // call made with HttpClient on a task. GAME_HOST_MAP (`host:port=host:port`, comma-separated) sends a
-// request for a mapped host:port to the other address; the host only reaches loopback addresses, so
+// request for a mapped host:port to the other address, in plain HTTP (the server stand-in listens on
+// loopback and has no certificate); the host only reaches loopback addresses, so
 // any other host fails at once as unresolvable. A file:// URL answers the file's bytes, or an error
 // when it is missing.
 using System;
@@ -103,7 +104,7 @@ namespace UnityEngine.Networking
                 {
                     var target = sides[1].Trim();
                     var colon = target.LastIndexOf(':');
-                    return new UriBuilder(uri) { Host = target.Substring(0, colon), Port = int.Parse(target.Substring(colon + 1)) }.Uri;
+                    return new UriBuilder(uri) { Scheme = "http", Host = target.Substring(0, colon), Port = int.Parse(target.Substring(colon + 1)) }.Uri;
                 }
             }
 

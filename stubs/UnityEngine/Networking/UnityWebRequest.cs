@@ -61,6 +61,11 @@ namespace UnityEngine.Networking
             _call = new HttpCall(_method, url, _content);
             return new UnityWebRequestAsyncOperation(this);
         }
+
+        /// <summary>The call holds no native resources here: nothing to release.</summary>
+        public void Dispose()
+        {
+        }
     }
 
     public class UnityWebRequestAsyncOperation : AsyncOperation

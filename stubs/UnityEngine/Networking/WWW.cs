@@ -57,6 +57,11 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The call holds no native resources here: nothing to release.</summary>
+        public void Dispose()
+        {
+        }
+
         /// <summary>URL-encodes with '+' for spaces and lower-case escapes, as Unity does.</summary>
         public static string EscapeURL(string s)
         {
