@@ -99,7 +99,7 @@ namespace Tests
             using (var play = new Play(SystemLanguage.German).Start())
             {
                 Assert.Equal("de", PlayerSettings.Instance.LocaleName);
-                Assert.Equal(SocialPlatform.Facebook, SocialPlatformFactory.Instance.CurrentSocialPlatfom().SocialPlatform);
+                Assert.Equal(SocialPlatform.Facebook, SocialPlatformFactory.Instance.CurrentSocialPlatform().SocialPlatform);
                 var screen = play.Do("screen");
                 Assert.Contains("PackTitle: Erste Schritte", screen);
                 Assert.Contains("PacksButton/Title: Levels", screen);
@@ -108,7 +108,7 @@ namespace Tests
                 play.Options.Language = SystemLanguage.Russian;
                 play.Start();
                 Assert.Equal("de", PlayerSettings.Instance.LocaleName);
-                Assert.Equal(SocialPlatform.Vk, SocialPlatformFactory.Instance.CurrentSocialPlatfom().SocialPlatform);
+                Assert.Equal(SocialPlatform.Vk, SocialPlatformFactory.Instance.CurrentSocialPlatform().SocialPlatform);
                 Assert.True(play.Logged("[VK] init"));
             }
 

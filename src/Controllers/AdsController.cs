@@ -28,7 +28,7 @@ namespace Fillwords.Controllers
 
         public GameObject noAdsView;
 
-        private DateTime _lastViewedInterstitionAdTime = DateTime.MinValue;
+        private DateTime _lastViewedInterstitialAdTime = DateTime.MinValue;
 
         private int _interstitialAdLevelsDelay;
 
@@ -70,7 +70,7 @@ namespace Fillwords.Controllers
 
         public void ShowInterstitialAd(bool force = false)
         {
-            if ((DateTime.Now - _lastViewedInterstitionAdTime).TotalSeconds < 30)
+            if ((DateTime.Now - _lastViewedInterstitialAdTime).TotalSeconds < 30)
             {
                 force = false;
             }
@@ -88,7 +88,7 @@ namespace Fillwords.Controllers
                     if (Appodeal.isLoaded(InterstitialAdType))
                     {
                         Appodeal.show(InterstitialAdType);
-                        _lastViewedInterstitionAdTime = DateTime.Now;
+                        _lastViewedInterstitialAdTime = DateTime.Now;
                         _interstitialAdLevelsDelay =
                             UnityEngine.Random.Range(interstitialAdLevelsDelayMin, interstitialAdLevelsDelayMax + 1);
                     }

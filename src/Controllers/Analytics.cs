@@ -22,13 +22,12 @@ namespace Fillwords.Controllers
             // purchaser tracking below still run.
             try
             {
-                var o = JSON.Parse(args.purchasedProduct.receipt);
+                var receipt = JSON.Parse(args.purchasedProduct.receipt);
 
-                var s = o["Payload"].Value;
-                var sg = JSON.Parse(s);
+                var payload = JSON.Parse(receipt["Payload"].Value);
 
-                var signedData = sg["json"].Value;
-                var signature = sg["signature"].Value;
+                var signedData = payload["json"].Value;
+                var signature = payload["signature"].Value;
                
                 // The price goes out as an integer in hundredths, truncated: 1.99 becomes 199.
                 GameAnalytics.NewBusinessEventGooglePlay(args.purchasedProduct.metadata.isoCurrencyCode, (int) (args.purchasedProduct.metadata.localizedPrice*100), "hintsPack",

@@ -25,14 +25,14 @@ namespace Fillwords.Controllers
 			// firstSaleDelayHours from now.
 			if (this._saleStartDate == DateTime.MinValue)
 			{
-				this.SheduleSale(DateTime.Now.AddHours(this.firstSaleDelayHours));
+				this.ScheduleSale(DateTime.Now.AddHours(this.firstSaleDelayHours));
 			}
 
 			// Once a full cycle has passed since the last start (12 + 48 = 60 hours by default), a
 			// new sale starts immediately.
 			if (this._saleStartDate.AddHours(this.saleDurationHours + this.saleDelayHours) < DateTime.Now)
 			{
-				this.SheduleSale(DateTime.Now);
+				this.ScheduleSale(DateTime.Now);
 			}
 
 			if (this.GetSaleTimeLeftSeconds() > 0)
@@ -47,7 +47,7 @@ namespace Fillwords.Controllers
 			}
 		}
 
-		private void SheduleSale(DateTime saleStartDateTime)
+		private void ScheduleSale(DateTime saleStartDateTime)
 		{
 			this._saleStartDate = saleStartDateTime;
 			PlayerSettings.Instance.SaleStartDate = this._saleStartDate;
@@ -60,7 +60,7 @@ namespace Fillwords.Controllers
 
 		private void ShowSaleDialog()
 		{
-			// The dialog is shown at most once per scheduled sale; SheduleSale resets the flag.
+			// The dialog is shown at most once per scheduled sale; ScheduleSale resets the flag.
 			if (!PlayerSettings.Instance.IsSaleDialogShown)
 			{
 				PlayerSettings.Instance.IsSaleDialogShown = true;
@@ -75,11 +75,11 @@ namespace Fillwords.Controllers
 		/// </summary>
 		public int GetSaleTimeLeftSeconds()
 		{
-			var endunSaleDateTime = this._saleStartDate.AddHours(this.saleDurationHours);
-			if (DateTime.Now >= this._saleStartDate && DateTime.Now <= endunSaleDateTime)
+			var saleEndDateTime = this._saleStartDate.AddHours(this.saleDurationHours);
+			if (DateTime.Now >= this._saleStartDate && DateTime.Now <= saleEndDateTime)
 			{
 				// Truncated to whole seconds; exactly at the end time this returns 0, not -1.
-				return (int) endunSaleDateTime.Subtract(DateTime.Now).TotalSeconds;
+				return (int) saleEndDateTime.Subtract(DateTime.Now).TotalSeconds;
 			}
 			return -1;
 		}

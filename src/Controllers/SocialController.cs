@@ -27,7 +27,7 @@ namespace Fillwords.Controllers
 
         private void Start()
         {
-            var socialPlatform = SocialPlatformFactory.Instance.CurrentSocialPlatfom();
+            var socialPlatform = SocialPlatformFactory.Instance.CurrentSocialPlatform();
             socialPlatform.Init(() =>
             {
                 socialPlatform.ActivateApp();
@@ -58,7 +58,7 @@ namespace Fillwords.Controllers
 
         public void UpdateLoginButtonState()
         {
-            socialButtonView.UpdateState(SocialPlatformFactory.Instance.CurrentSocialPlatfom());
+            socialButtonView.UpdateState(SocialPlatformFactory.Instance.CurrentSocialPlatform());
         }
 
         /// <summary>
@@ -68,7 +68,7 @@ namespace Fillwords.Controllers
         /// </summary>
         public void Login(bool showDialog, Action onComplete = null)
         {
-            var socialPlatform = SocialPlatformFactory.Instance.CurrentSocialPlatfom();
+            var socialPlatform = SocialPlatformFactory.Instance.CurrentSocialPlatform();
             socialPlatform.LogIn(() =>
             {
                 if (socialPlatform.IsLoggedIn)
@@ -102,7 +102,7 @@ namespace Fillwords.Controllers
         /// </summary>
         public void InviteFriends()
         {
-            var socialPlatform = SocialPlatformFactory.Instance.CurrentSocialPlatfom();
+            var socialPlatform = SocialPlatformFactory.Instance.CurrentSocialPlatform();
             socialPlatform.AppInvite(invited =>
             {
                 if (invited && !PlayerSettings.Instance.IsReceiveSocialInviteFriendsBonus)
@@ -149,7 +149,7 @@ namespace Fillwords.Controllers
         {
             Singleton<SoundController>.Instance.PlayClickSound();
 
-            if (SocialPlatformFactory.Instance.CurrentSocialPlatfom().IsLoggedIn)
+            if (SocialPlatformFactory.Instance.CurrentSocialPlatform().IsLoggedIn)
             {
                 InviteFriends();
             }

@@ -32,7 +32,7 @@ namespace Fillwords.Models
     /// </summary>
     private static readonly int DailyLevelNotificationId = 1;
     private static readonly int SaleNotificationId = 2;
-    private static readonly int TextNotificationId = 1000;
+    private static readonly int TestNotificationId = 1000;
 
     /// <summary>
     /// The delay is passed in seconds; for example, 24 hours gives 24 * 60 * 60 = 86400.
@@ -44,29 +44,28 @@ namespace Fillwords.Models
         LocalizedStringHelper.Instance.LocalizedString("Notification.DailyLevel.Title", ""),
         LocalizedStringHelper.Instance.LocalizedString("Notification.DailyLevel.Title", ""),
         LocalizedStringHelper.Instance.LocalizedString("Notification.DailyLevel.Message", ""),
-        (Consts.DailyLevelDelayHours * 60 * 60));
+        Consts.DailyLevelDelayHours * 60 * 60);
     }
 
     public void UpdateSaleNotification()
     {
-      var pSec = PlayerSettings.Instance.SaleStartDate - DateTime.Now;
-      int iSec = (int)pSec.TotalSeconds;
+      int secondsToSale = (int)(PlayerSettings.Instance.SaleStartDate - DateTime.Now).TotalSeconds;
       // Schedules only when the sale starts more than a minute from now, so a start date already
       // passed schedules nothing.
-      if (iSec > 60)
+      if (secondsToSale > 60)
       {
         // Fires one minute after the sale start; a start 3600 s away gives a delay of 3660 s.
         NotificationUtil.NotificationMessage(SaleNotificationId, 
           LocalizedStringHelper.Instance.LocalizedString("Notification.Sale.Title", ""),
           LocalizedStringHelper.Instance.LocalizedString("Notification.Sale.Title", ""),
           LocalizedStringHelper.Instance.LocalizedString("Notification.Sale.Message", ""),
-          (iSec + 60));
+          secondsToSale + 60);
       }
     }
 
     public void TestNotification()
     {
-      NotificationUtil.NotificationMessage(TextNotificationId, "Test Notification Title", "Test Notification Title", "Message", 10);
+      NotificationUtil.NotificationMessage(TestNotificationId, "Test Notification Title", "Test Notification Title", "Message", 10);
     }
   }
 }

@@ -14,7 +14,7 @@ namespace Fillwords.Models
     public bool isBot;
     public int speed = 100;
 
-    private const char Delimeter = ' ';
+    private const char Delimiter = ' ';
 
     public PlayerInfo() { }
     /// <summary>
@@ -25,7 +25,7 @@ namespace Fillwords.Models
     {
       try
       {
-        var playerData = description.Split(Delimeter);
+        var playerData = description.Split(Delimiter);
         this.id = playerData[0];
         this.score = Int32.Parse(playerData[1]);
         this.isBot = Boolean.Parse(playerData[2]);
@@ -52,11 +52,11 @@ namespace Fillwords.Models
     public string Description()
     {
       return new StringBuilder().Append(id)
-        .Append(Delimeter)
+        .Append(Delimiter)
         .Append(score)
-        .Append(Delimeter)
+        .Append(Delimiter)
         .Append(isBot)
-        .Append(Delimeter)
+        .Append(Delimiter)
         .Append(speed).ToString();
     }
   }

@@ -113,18 +113,17 @@ namespace Fillwords.Views
                 botInfo.id = botId.ToString();
 
                 // Select the random pack to put bot to avoid situation when some pack have no any opponent avatars
-                IntVector2 levelInfo;
-                levelInfo = new IntVector2();
-                bool force = true;
+                var levelInfo = new IntVector2();
+                bool isPackTaken = true;
                 // Retries until it hits an empty eligible pack; this loops forever if every one of
                 // the first PacksCount - 3 packs already holds a rival.
-                while (force)
+                while (isPackTaken)
                 {
                     // It must be -3 because we don't count Special pack and 2 prev locked packs
                     levelInfo.x = UnityEngine.Random.Range(0, Singleton<PacksInfo>.Instance.PacksCount - 3);
                     levelInfo.y = UnityEngine.Random.Range(0, Singleton<PacksInfo>.Instance.packLevelsCount[levelInfo.x]);
 
-                    force = packFriendsCount[levelInfo.x] >= 1;
+                    isPackTaken = packFriendsCount[levelInfo.x] >= 1;
                 }
 
                 packFriendsCount[levelInfo.x]++;
@@ -213,8 +212,8 @@ namespace Fillwords.Views
                     levelInfo = new IntVector2(_packsInfo.PacksCount - 1, _packsInfo.packLevelsCount[_packsInfo.PacksCount - 1]);
                 // Angle is the full segments of completed packs plus the fraction of levels done
                 // in the current pack, capped at one segment.
-                var playerPorgressAngle = segmentAngle * levelInfo.x + segmentAngle * Mathf.Min(1f, 1f * levelInfo.y / Singleton<PacksInfo>.Instance.packLevelsCount[levelInfo.x]);
-                _playerProfilePinProgress.Add(playerPorgressAngle);
+                var playerProgressAngle = segmentAngle * levelInfo.x + segmentAngle * Mathf.Min(1f, 1f * levelInfo.y / Singleton<PacksInfo>.Instance.packLevelsCount[levelInfo.x]);
+                _playerProfilePinProgress.Add(playerProgressAngle);
                 var pinView = playerProfilePinView.GetComponent<PlayerProfilePinView>();
                 pinView.UpdateView(Singleton<PacksInfo>.Instance.packColors[levelInfo.x]);
 
@@ -227,7 +226,7 @@ namespace Fillwords.Views
                     if (string.IsNullOrEmpty(playerInfo.id))
                     {
                         // Centers the track on the local player, putting that pin at 90 degrees.
-                        _angleOffset = playerPorgressAngle - 90;
+                        _angleOffset = playerProgressAngle - 90;
                         pinView.LoadPlayerAvatar(null);
                     }
                     else

@@ -32,7 +32,7 @@ namespace Fillwords.Views
 		/// </summary>
 		private void Start()
 		{
-			var socialPlatform = SocialPlatformFactory.Instance.CurrentSocialPlatfom();
+			var socialPlatform = SocialPlatformFactory.Instance.CurrentSocialPlatform();
 			
 			if (!string.IsNullOrEmpty(_userId))
 			{
@@ -76,7 +76,7 @@ namespace Fillwords.Views
 
         public void LoadPlayerAvatar(string userId = null)
         {
-	        var socialPlatform = SocialPlatformFactory.Instance.CurrentSocialPlatfom();
+	        var socialPlatform = SocialPlatformFactory.Instance.CurrentSocialPlatform();
 	        
 	        // A null userId means the local player, marked with the star.
 	        starImage.gameObject.SetActive(userId == null);

@@ -35,7 +35,7 @@ namespace Fillwords.Controllers.Dialogs
 
         private void Start()
         {
-            _socialPlatform = SocialPlatformFactory.Instance.CurrentSocialPlatfom();
+            _socialPlatform = SocialPlatformFactory.Instance.CurrentSocialPlatform();
             _userInfoViews = new List<SocialUserInfoView>();
 
             LoadUserInfos();

@@ -60,7 +60,7 @@ namespace Fillwords.Controllers.Dialogs
         /// <summary>
         /// This offset places the content fully below the screen. A 400-tall content gives -1400.
         /// </summary>
-        public float HideYOffet { get { return -1200f - ContentRectTransform.sizeDelta.y / 2; } }
+        public float HideYOffset { get { return -1200f - ContentRectTransform.sizeDelta.y / 2; } }
 
         private Image _backgroundImage;
         private CanvasGroup _contentCanvasGroup;
@@ -85,7 +85,7 @@ namespace Fillwords.Controllers.Dialogs
 
             BackgroundImage.DOFade(0.5f, 0.5f);
             ContentCanvasGroup.DOFade(1f, 0.5f).SetEase(Ease.OutQuint);
-            ContentRectTransform.anchoredPosition = new Vector2(0, HideYOffet);
+            ContentRectTransform.anchoredPosition = new Vector2(0, HideYOffset);
             ContentRectTransform.DOAnchorPosY(0f, 0.5f).SetEase(Ease.OutCubic);
         }
 
@@ -99,7 +99,7 @@ namespace Fillwords.Controllers.Dialogs
             Singleton<SoundController>.Instance.PlayClickSound();
             Singleton<DialogsManager>.Instance.OnDialogClose(this);
 
-            ContentRectTransform.DOAnchorPosY(HideYOffet, 0.3f);
+            ContentRectTransform.DOAnchorPosY(HideYOffset, 0.3f);
             ContentCanvasGroup.DOFade(0f, 0.3f);
             BackgroundImage
                 .DOFade(0, 0.3f)

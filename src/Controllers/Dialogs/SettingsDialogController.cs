@@ -73,7 +73,7 @@ namespace Fillwords.Controllers.Dialogs
 
         private void UpdateVkButtons()
         {
-            BaseSocialPlatform currentSocialPlatform = SocialPlatformFactory.Instance.CurrentSocialPlatfom();
+            BaseSocialPlatform currentSocialPlatform = SocialPlatformFactory.Instance.CurrentSocialPlatform();
             bool isVk = currentSocialPlatform.SocialPlatform == SocialPlatform.Vk;
             // Each join button shows only on VK, while logged in, and until that group is recorded
             // as joined.
@@ -98,17 +98,17 @@ namespace Fillwords.Controllers.Dialogs
             string currentLanguage = LocalizationUtils.Instance.GetLocaleName();
 
             Singleton<DialogsManager>.Instance.ShowSelectLanguageDialog(
-                (langauge) =>
+                (language) =>
                 {
-                    if (!langauge.Equals(currentLanguage))
+                    if (!language.Equals(currentLanguage))
                     {
-                        PlayerSettings.Instance.LocaleName = langauge;
+                        PlayerSettings.Instance.LocaleName = language;
 
                         // Re-run so the titles and flag switch to the new locale while this dialog
                         // is still open.
                         UpdateDialogViews();
 
-                        Singleton<Analytics>.Instance.TrackEvent("settings_change_language", "language", string.Format("{0}-{1}", currentLanguage, langauge));
+                        Singleton<Analytics>.Instance.TrackEvent("settings_change_language", "language", string.Format("{0}-{1}", currentLanguage, language));
                     }
                 }
             );
@@ -146,7 +146,7 @@ namespace Fillwords.Controllers.Dialogs
 
         public void OnLogout()
         {
-            SocialPlatformFactory.Instance.CurrentSocialPlatfom().LogOut();
+            SocialPlatformFactory.Instance.CurrentSocialPlatform().LogOut();
             // Runs straight after LogOut so the VK buttons hide and the panel shrinks without
             // waiting for the dialog to reopen.
             UpdateVkButtons();
@@ -160,7 +160,7 @@ namespace Fillwords.Controllers.Dialogs
                 LocalizedStringHelper.Instance.LocalizedString("Social.JoinVkGroup.Join"),
                 () =>
                 {
-                    SocialPlatformFactory.Instance.CurrentSocialPlatfom().JoinGroup(LocalizedStringHelper.Instance.LocalizedString("Social.JoinVkGroup.Id"), (result) =>
+                    SocialPlatformFactory.Instance.CurrentSocialPlatform().JoinGroup(LocalizedStringHelper.Instance.LocalizedString("Social.JoinVkGroup.Id"), (result) =>
                     {
                         if (result)
                         {
@@ -182,7 +182,7 @@ namespace Fillwords.Controllers.Dialogs
                 LocalizedStringHelper.Instance.LocalizedString("Social.JoinVkGroup.Join"),
                 () =>
                 {
-                    SocialPlatformFactory.Instance.CurrentSocialPlatfom().JoinGroup(LocalizedStringHelper.Instance.LocalizedString("Social.JoinVkGamesGroup.Id"), (result) =>
+                    SocialPlatformFactory.Instance.CurrentSocialPlatform().JoinGroup(LocalizedStringHelper.Instance.LocalizedString("Social.JoinVkGamesGroup.Id"), (result) =>
                     {
                         if (result)
                         {

@@ -29,7 +29,7 @@ namespace Fillwords.Controllers.Dialogs
             // Disabled until the post result returns, so repeated taps can't send several posts.
             postButton.interactable = false;
 
-            BaseSocialPlatform socialPlatform = SocialPlatformFactory.Instance.CurrentSocialPlatfom();
+            BaseSocialPlatform socialPlatform = SocialPlatformFactory.Instance.CurrentSocialPlatform();
             if (socialPlatform.IsLoggedIn)
             {
                 PostWallMessage(socialPlatform);

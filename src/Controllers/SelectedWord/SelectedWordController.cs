@@ -104,8 +104,8 @@ namespace Fillwords.Controllers.SelectedWord
 		/// </summary>
 		private void Layout()
 		{
-			var cellSizeX = (this._rectTransform.rect.height - this._gridLayout.padding.top - this._gridLayout.padding.bottom);
-			var cellSizeY = (this._rectTransform.rect.width - this._gridLayout.padding.left - this._gridLayout.padding.right - (this.transform.childCount - 1)*this._gridLayout.spacing.x)/this.transform.childCount;
+			var cellSizeY = (this._rectTransform.rect.height - this._gridLayout.padding.top - this._gridLayout.padding.bottom);
+			var cellSizeX = (this._rectTransform.rect.width - this._gridLayout.padding.left - this._gridLayout.padding.right - (this.transform.childCount - 1)*this._gridLayout.spacing.x)/this.transform.childCount;
 			var cellSize = Mathf.Min(cellSizeX, cellSizeY);
 			this._gridLayout.cellSize = new Vector2(cellSize, cellSize);
 		}

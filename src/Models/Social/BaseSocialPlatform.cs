@@ -9,7 +9,7 @@ namespace Fillwords.Models.Social
 		public delegate void LogInDelegate();
 		public delegate void LogOutDelegate();
 		public delegate void AppInviteDelegate(bool invited);
-		public delegate void FriendsUsingAppDelegate(List<string> friendsUsindAppIds);
+		public delegate void FriendsUsingAppDelegate(List<string> friendsUsingAppIds);
 		public delegate void GetUserProfilePictureUrlDelegate(string userProfilePictureUrl);
 		public delegate void GetFriendsToInviteDelegate(List<SocialUserInfo> userInfos);
 		public delegate void InviteUserDelegate(bool result);

@@ -30,7 +30,7 @@ namespace Fillwords.Models.Social
 			}
 		}
 
-		public BaseSocialPlatform CurrentSocialPlatfom()
+		public BaseSocialPlatform CurrentSocialPlatform()
 		{
 			// Locale is checked on every call, so the answer can switch between the two shared
 			// instances.

@@ -29,11 +29,11 @@ namespace Fillwords.Views.Game
             _lineRenderer.positionCount = 0;
         }
 
-        public void UpdatePath(List<Vector3> characters, Vector3 mousePostion)
+        public void UpdatePath(List<Vector3> characters, Vector3 mousePosition)
         {
             _path.Clear();
             _path.AddRange(characters);
-            _path.Add(mousePostion);
+            _path.Add(mousePosition);
         }
 
         /// <summary>

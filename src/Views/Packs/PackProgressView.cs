@@ -41,7 +41,7 @@ namespace Fillwords.Views.Packs
         {
             if (viewType == PackProgressViewType.FinalDialog)
             {
-                SwitchToSimleView(0f);
+                SwitchToSimpleView(0f);
             }
         }
         
@@ -215,7 +215,7 @@ namespace Fillwords.Views.Packs
             });
         }
         
-        public void SwitchToSimleView(float duration = 0.3f)
+        public void SwitchToSimpleView(float duration = 0.3f)
         {
             packTitleText.DOFade(0f, duration);
             progessValueText.DOFade(0f, duration);

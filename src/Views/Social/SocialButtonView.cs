@@ -25,7 +25,7 @@ namespace Fillwords.Views.Social
         /// </summary>
         public void UpdateState(BaseSocialPlatform socialPlatform = null)
         {
-            var currentSocialPlatform = socialPlatform ?? SocialPlatformFactory.Instance.CurrentSocialPlatfom();
+            var currentSocialPlatform = socialPlatform ?? SocialPlatformFactory.Instance.CurrentSocialPlatform();
             
             // Any platform other than Facebook gets the VK colour.
             backgroundImage.color = currentSocialPlatform.SocialPlatform == SocialPlatform.Facebook ? facebookColor : vkColor;

@@ -45,23 +45,23 @@ namespace Fillword.Models.Pool
 			}
 		}
 
-		public BasePoolableMonoBehaviour Get(GameObjectPoolType gameObjectPoolType, Transform parentTranform)
+		public BasePoolableMonoBehaviour Get(GameObjectPoolType gameObjectPoolType, Transform parentTransform)
 		{
 			if (_gameObjectPrefabs == null)
 			{
 				InitializePool();
 			}
 
-			var go 			= _gameObjectPool[gameObjectPoolType];
-			if (go.Count == 0)
+			var pool 		= _gameObjectPool[gameObjectPoolType];
+			if (pool.Count == 0)
 			{
 				InstantiateGameObject(gameObjectPoolType);
 			}
 
-			var gameObjectInstance = go[go.Count - 1];
-			go.RemoveAt(go.Count - 1);
+			var gameObjectInstance = pool[pool.Count - 1];
+			pool.RemoveAt(pool.Count - 1);
 			gameObjectInstance.gameObject.SetActive(true);
-			gameObjectInstance.transform.SetParent(parentTranform, false);
+			gameObjectInstance.transform.SetParent(parentTransform, false);
 			return gameObjectInstance;
 		}
 
