@@ -11,10 +11,6 @@ namespace Fillwords.Controllers
 {
     public class AdsController : Singleton<AdsController>, IRewardedVideoAdListener, IInterstitialAdListener, IBannerAdListener
     {
-        private const int InterstitialAdType = 1;
-        private const int BannerAdType = 8;
-        private const int RewardedVideoAdType = 128;
-
         public bool testing;
         public bool logging;
 
@@ -55,11 +51,11 @@ namespace Fillwords.Controllers
 
             if (PlayerSettings.Instance.NoAds)
             {
-                Appodeal.initialize(appKey, RewardedVideoAdType);
+                Appodeal.initialize(appKey, Appodeal.REWARDED_VIDEO);
             }
             else
             {
-                Appodeal.initialize(appKey, InterstitialAdType | BannerAdType | RewardedVideoAdType);
+                Appodeal.initialize(appKey, Appodeal.INTERSTITIAL | Appodeal.BANNER_BOTTOM | Appodeal.REWARDED_VIDEO);
             }
 
             Appodeal.setRewardedVideoCallbacks(this);
@@ -85,9 +81,9 @@ namespace Fillwords.Controllers
 
                 if (_interstitialAdLevelsDelay <= 0 || force)
                 {
-                    if (Appodeal.isLoaded(InterstitialAdType))
+                    if (Appodeal.isLoaded(Appodeal.INTERSTITIAL))
                     {
-                        Appodeal.show(InterstitialAdType);
+                        Appodeal.show(Appodeal.INTERSTITIAL);
                         _lastViewedInterstitialAdTime = DateTime.Now;
                         _interstitialAdLevelsDelay =
                             UnityEngine.Random.Range(interstitialAdLevelsDelayMin, interstitialAdLevelsDelayMax + 1);
@@ -100,20 +96,19 @@ namespace Fillwords.Controllers
         {
             if (!PlayerSettings.Instance.NoAds)
             {
-                Appodeal.show(BannerAdType);
+                Appodeal.show(Appodeal.BANNER_BOTTOM);
             }
         }
 
         public void HideBannerAd()
         {
             noAdsView.SetActive(false);
-            Appodeal.hide(BannerAdType);
+            Appodeal.hide(Appodeal.BANNER_BOTTOM);
         }
 
         public bool IsRewardedVideoLoaded()
         {
-            var videoLoaded = Appodeal.isLoaded(RewardedVideoAdType);
-            return videoLoaded;
+            return Appodeal.isLoaded(Appodeal.REWARDED_VIDEO);
         }
 
         public bool IsRewardedVideoAvailable()
@@ -125,7 +120,7 @@ namespace Fillwords.Controllers
 
         public void ShowRewardedVideo()
         {
-            Appodeal.show(RewardedVideoAdType);
+            Appodeal.show(Appodeal.REWARDED_VIDEO);
         }
 
         public void onRewardedVideoLoaded()

@@ -220,7 +220,7 @@ namespace Fillwords.Controllers
 
             const float speed = 1f;
             // The duration is one second per segment: a 4-letter hint runs for 3 seconds per loop.
-            tutorialCursor.DOPath(localPath, (localPath.Length) * speed, PathType.CatmullRom)
+            tutorialCursor.DOPath(localPath, localPath.Length * speed, PathType.CatmullRom)
                 .SetEase(Ease.InOutCubic)
                 .SetLoops(-1);
         }

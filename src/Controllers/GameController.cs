@@ -251,7 +251,7 @@ namespace Fillwords.Controllers
             {
                 // Asks the server about the score one level ahead of the current one. Counts of 10
                 // or more use invariant thousands separators, like "1,234".
-                Singleton<ServerRequestManager>.Instance.SendRequest(new ScoreCountRequest((Singleton<Models.PacksInfo>.Instance.LevelInfoToScore(new Models.IntVector2(_packId, _levelId)) + 1), count => { statisticText.text = string.Format(LocalizedStringHelper.Instance.LocalizedString("Game.Statistic", string.Empty), count < 10 ? count.ToString() : count.ToString("0,0", System.Globalization.CultureInfo.InvariantCulture)); }, () => { statisticText.text = string.Empty; }));
+                Singleton<ServerRequestManager>.Instance.SendRequest(new ScoreCountRequest(Singleton<Models.PacksInfo>.Instance.LevelInfoToScore(new Models.IntVector2(_packId, _levelId)) + 1, count => { statisticText.text = string.Format(LocalizedStringHelper.Instance.LocalizedString("Game.Statistic", string.Empty), count < 10 ? count.ToString() : count.ToString("0,0", System.Globalization.CultureInfo.InvariantCulture)); }, () => { statisticText.text = string.Empty; }));
             }
 
             if (_packId == 0 && _levelId == 0)

@@ -123,7 +123,7 @@ namespace Fillwords.Controllers
 			{
 				// Packs up to and including unlockedPackId are unlocked; all later ones are
 				// locked.
-				this._packItemViews[i].Setup(i, !(i <= unlockedPackId), PlayerSettings.Instance.UnlockedLevelId(i));
+				this._packItemViews[i].Setup(i, i > unlockedPackId, PlayerSettings.Instance.UnlockedLevelId(i));
 			}
 		}
 	}

@@ -147,12 +147,10 @@ namespace Fillwords.Models
       }
 
       int unlockedPackId = PlayerPrefs.GetInt(UnlockedPackIdPropertyName + locale);
-      int score = Singleton<PacksInfo>.Instance.LevelInfoToScore(
+      return Singleton<PacksInfo>.Instance.LevelInfoToScore(
         new IntVector2(
           unlockedPackId, 
           PlayerPrefs.GetInt(UnlockedLevelIdPropertyName + locale + unlockedPackId, 0)));
-
-      return score;
     }
 
     public bool IsAuthorized

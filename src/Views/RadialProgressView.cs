@@ -111,9 +111,7 @@ namespace Fillwords.Views
 
             // Rotating clockwise by the value as a fraction of a turn, e.g. 0.25 moves the pin a
             // quarter turn from the top.
-            progressPin.anchoredPosition =
-                (Vector2) (Quaternion.Euler(0, 0, -360 * _progressValue) *
-                           (Vector3) _progressPinPosition);
+            progressPin.anchoredPosition = Quaternion.Euler(0, 0, -360 * _progressValue) * _progressPinPosition;
         }
         
         #endregion

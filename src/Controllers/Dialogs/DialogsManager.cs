@@ -63,9 +63,7 @@ namespace Fillwords.Controllers.Dialogs
 
         public StoreDialogController ShowStoreDialog()
         {
-            var storeDialog = ShowDialog(StoreDialogPrefab) as StoreDialogController;
-
-            return storeDialog;
+            return ShowDialog(StoreDialogPrefab) as StoreDialogController;
         }
 
         public SaleDialogController ShowSaleDialog(StoreItem saleItem, int saleTimer)
@@ -78,8 +76,7 @@ namespace Fillwords.Controllers.Dialogs
 
         public RateAppDialogController ShowRateAppDialog()
         {
-            var rateAppDialog = ShowDialog(RateAppDialogPrefab) as RateAppDialogController;
-            return rateAppDialog;
+            return ShowDialog(RateAppDialogPrefab) as RateAppDialogController;
         }
 
         public ReceiveHintsDialogController ShowReceiveHintsDialog(int hintsAmount, Action onCloseDelegate = null)
@@ -99,15 +96,12 @@ namespace Fillwords.Controllers.Dialogs
 
         public BaseDialogController ShowDailyLevelTutorialDialog()
         {
-            var dialog = ShowDialog(DailyLevelTutorialDialogPrefab);
-
-            return dialog;
+            return ShowDialog(DailyLevelTutorialDialogPrefab);
         }
 
         public SettingsDialogController ShowSettingsDialog()
         {
-            var settingsDialog = ShowDialog(SettingsDialogPrefab) as SettingsDialogController;
-            return settingsDialog;
+            return ShowDialog(SettingsDialogPrefab) as SettingsDialogController;
         }
 
         public SelectLanguageDialogController ShowSelectLanguageDialog(Action<string> onLanguageSelectDelegate)
@@ -128,9 +122,7 @@ namespace Fillwords.Controllers.Dialogs
 
         public VkPostHintBonusDialogController ShowVkPostHintBonusDialog()
         {
-            var dialog = ShowDialog(VkPostHintBonusDialogPrefab) as VkPostHintBonusDialogController;
-
-            return dialog;
+            return ShowDialog(VkPostHintBonusDialogPrefab) as VkPostHintBonusDialogController;
         }
 
         /// <summary>

@@ -93,7 +93,7 @@ namespace Fillwords.Controllers.Dialogs
         {
             // The cooldown is in minutes. The video is available only once strictly more than
             // RewardedVideoDelay minutes have passed.
-            bool isAvailable = ((DateTime.Now - PlayerSettings.Instance.LastRewardedVideoViewedTime).TotalMinutes > PlayerSettings.Instance.RewardedVideoDelay);
+            bool isAvailable = (DateTime.Now - PlayerSettings.Instance.LastRewardedVideoViewedTime).TotalMinutes > PlayerSettings.Instance.RewardedVideoDelay;
             playRewardedVideoButton.gameObject.SetActive(isAvailable);
             rewardedVideoTimer.gameObject.SetActive(!isAvailable);
             if (!isAvailable)

@@ -44,14 +44,12 @@ namespace Fillwords.Controllers.SelectedWord
 				// Each character is moved back to the pool parent first so it leaves the layout
 				// right away, while its hide animation plays.
 				characterController.transform.SetParent(Singleton<GameObjectPool>.Instance.transform);
-				// Each iteration keeps its own copy so every callback releases its own character.
-				var characterControllerCopy = characterController;
 				characterController.PlayHideAnimation(
 					selectWordResult == SelectWordResult.ExtraWord
 						? SelectedWordCharacterController.HideAnimationType.Step
 						: SelectedWordCharacterController.HideAnimationType.Drop, color, delegate
 						{
-							Singleton<GameObjectPool>.Instance.Release(characterControllerCopy);
+							Singleton<GameObjectPool>.Instance.Release(characterController);
 						});
 			}
 			this._characters.Clear();
@@ -104,7 +102,7 @@ namespace Fillwords.Controllers.SelectedWord
 		/// </summary>
 		private void Layout()
 		{
-			var cellSizeY = (this._rectTransform.rect.height - this._gridLayout.padding.top - this._gridLayout.padding.bottom);
+			var cellSizeY = this._rectTransform.rect.height - this._gridLayout.padding.top - this._gridLayout.padding.bottom;
 			var cellSizeX = (this._rectTransform.rect.width - this._gridLayout.padding.left - this._gridLayout.padding.right - (this.transform.childCount - 1)*this._gridLayout.spacing.x)/this.transform.childCount;
 			var cellSize = Mathf.Min(cellSizeX, cellSizeY);
 			this._gridLayout.cellSize = new Vector2(cellSize, cellSize);

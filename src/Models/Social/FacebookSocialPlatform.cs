@@ -69,7 +69,7 @@ namespace Fillwords.Models.Social
 
                     FB.API("/" + context + "/friends_using_app", HttpMethod.GET, graphResult =>
                     {
-                        var friends = (List<object>) ((IDictionary<string, object>) graphResult.ResultDictionary)["data"];
+                        var friends = (List<object>) graphResult.ResultDictionary["data"];
                         var ids = new List<string>();
                         foreach (var friend in friends)
                         {

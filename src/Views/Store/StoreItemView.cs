@@ -34,15 +34,15 @@ namespace Fillwords.Views.Store
         {
             _storeItem = storeItem;
             // Every item gets the same no-ads description, whatever the store item holds.
-            itemDescriptionText.text = LocalizedStringHelper.Instance.LocalizedString($"Dialog.Store.Item.NoAds");
+            itemDescriptionText.text = LocalizedStringHelper.Instance.LocalizedString("Dialog.Store.Item.NoAds");
             // Any non-zero bonus, negative included, switches to the with-bonus format fed by
             // TotalHintsAmount; zero shows hintsAmount alone.
             if (_storeItem.bonusHintsAmount == 0) {
                 hintsAmountText.text = string.Format(
-                    LocalizedStringHelper.Instance.LocalizedString($"Dialog.Store.Item.HintAmount"), _storeItem.hintsAmount);
+                    LocalizedStringHelper.Instance.LocalizedString("Dialog.Store.Item.HintAmount"), _storeItem.hintsAmount);
             } else {
                 hintsAmountText.text = string.Format(
-                    LocalizedStringHelper.Instance.LocalizedString($"Dialog.Store.Item.HintAmountWithBonus"),
+                    LocalizedStringHelper.Instance.LocalizedString("Dialog.Store.Item.HintAmountWithBonus"),
                     _storeItem.TotalHintsAmount());
             }
             priceText.text = _storeItem.price;

@@ -74,7 +74,7 @@ namespace Fillword.Models.Pool
 
 		private void InstantiateGameObject(GameObjectPoolType gameObjectPoolType)
 		{
-			var go = (GameObject)Instantiate(_gameObjectPrefabs[gameObjectPoolType], Vector3.zero, Quaternion.identity);
+			var go = Instantiate(_gameObjectPrefabs[gameObjectPoolType], Vector3.zero, Quaternion.identity);
 			go.transform.SetParent(transform, false);
 			go.SetActive(false);
 			_gameObjectPool[gameObjectPoolType].Add(go.GetComponent<BasePoolableMonoBehaviour>());

@@ -44,7 +44,7 @@ namespace Fillwords.Views.Game.Quest
 
             var spawnAnimSequence = DOTween.Sequence()
                 .Append(energyIconInstance.CanvasGroup.DOFade(1f, 0.7f))
-                .Append(energyIconInstance.transform.DOJump((energyIcon).transform.position, 1f, 1, 0.7f))
+                .Append(energyIconInstance.transform.DOJump(energyIcon.position, 1f, 1, 0.7f))
                 .Insert(0.5f, energyIconInstance.transform.DOScale(1f, 0.7f))
                 .SetEase(Ease.InQuad)
                 .OnComplete(() =>
@@ -59,9 +59,8 @@ namespace Fillwords.Views.Game.Quest
             sequence.Append(spawnAnimSequence);
 
             var currentProgress = PlayerSettings.Instance.QuestProgress;
-            // A guessed word adds 10 by default and an extra word 5; the cast compares the enums
-            // by value.
-            var energy = (int)energySource == (int)EnergySource.GuessedWord ? guessedWordEnergy : extraWordEnergy;
+            // A guessed word adds 10 by default and an extra word 5.
+            var energy = energySource == EnergySource.GuessedWord ? guessedWordEnergy : extraWordEnergy;
             var newProgress = currentProgress + energy;
             int extraEnergy = 0;
             var isQuestComplete = newProgress >= 100;
@@ -86,7 +85,7 @@ namespace Fillwords.Views.Game.Quest
                     if (isQuestComplete)
                     {
                         energyProgressImage.fillAmount = 0f;
-                        energyProgressImage.DOFillAmount(extraEnergy / 100f, (extraEnergy) * 0.7f / 10f)
+                        energyProgressImage.DOFillAmount(extraEnergy / 100f, extraEnergy * 0.7f / 10f)
                             .OnUpdate(UpdateViewStates);
                         SoundController.Instance.PlayQuestCompleteSound();
                     }
@@ -98,16 +97,16 @@ namespace Fillwords.Views.Game.Quest
                 var bonusHintInstance = (BaseCanvasPoolableObject)GameObjectPool.Instance.Get(GameObjectPoolType.Hint, transform);
                 bonusHintInstance.transform.localScale = Vector3.one;
                 bonusHintInstance.CanvasGroup.alpha = 1f;
-                bonusHintInstance.transform.position = hintIcon.transform.position;
+                bonusHintInstance.transform.position = hintIcon.position;
                 var bonusHintMoveSequence = DOTween.Sequence()
                     .Append(bonusHintInstance.transform.DOScale(1.5f, 0.5f))
-                    .Append(bonusHintInstance.transform.DOJump((hintButton).transform.position, 1f, 1, 0.7f))
+                    .Append(bonusHintInstance.transform.DOJump(hintButton.position, 1f, 1, 0.7f))
                     .Insert(0.5f, bonusHintInstance.CanvasGroup.DOFade(0f, 0.7f).SetEase(Ease.InQuart))
                     .Insert(0.5f, bonusHintInstance.transform.DOScale(0.3f, 0.7f).SetEase(Ease.InQuart))
                     .OnComplete(() =>
                     {
                         GameObjectPool.Instance.Release(bonusHintInstance);
-                        hintButton.transform.localScale = Vector3.one*1f;
+                        hintButton.localScale = Vector3.one;
 
                     });
                 sequence.Append(bonusHintMoveSequence);
