@@ -83,11 +83,11 @@ namespace Fillwords.Controllers.Dialogs
 
             // Example: with a default of 600 and all three buttons visible, the height is 600 + 3
             // × 200 = 1200.
-            float h = defaultDialogHeight;
-            h += joinVkGroupButton.gameObject.activeSelf ? 200f : 0f;
-            h += joinVkGamesGroupButton.gameObject.activeSelf ? 200f : 0f;
-            h += logoutButton.gameObject.activeSelf ? 200f : 0f;
-            _contentRectTransform.sizeDelta = new Vector2(_contentRectTransform.sizeDelta.x, h);
+            float height = defaultDialogHeight;
+            height += joinVkGroupButton.gameObject.activeSelf ? 200f : 0f;
+            height += joinVkGamesGroupButton.gameObject.activeSelf ? 200f : 0f;
+            height += logoutButton.gameObject.activeSelf ? 200f : 0f;
+            _contentRectTransform.sizeDelta = new Vector2(_contentRectTransform.sizeDelta.x, height);
         }
 
         public void OnSelectLanguageClick()
